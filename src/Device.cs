@@ -1043,7 +1043,7 @@ namespace DSS.DeviceOperation
             if ((spsInterface != null) && (settingInterface != null))
             {
                 // デバイスインターフェイスを持っているか
-                IOLDMMinozaDeviceInfo2 deviceinfoInterface = null;
+                IOLDMOlympusDeviceInfo2 deviceinfoInterface = null;
                 try
                 {
                     // Odiの場合はインターフェイスが取れなければストレージが使用できない
@@ -1054,7 +1054,7 @@ namespace DSS.DeviceOperation
                     {
                         return;
                     }
-                    deviceinfoInterface = (IOLDMMinozaDeviceInfo2)Marshal.GetObjectForIUnknown(pointer);
+                    deviceinfoInterface = (IOLDMOlympusDeviceInfo2)Marshal.GetObjectForIUnknown(pointer);
                 }
                 catch (Exception)
                 {
@@ -1072,7 +1072,7 @@ namespace DSS.DeviceOperation
                     deviceControlIF = null;
                 }
 
-                storageDevClass = new StorageDevice(spsInterface, settingInterface, deviceinfoInterface, deviceControlIF);
+                storageDevClass = new StorageDevice(spsInterface, settingInterface, deviceinfoInterface);
 
                 // This reference is released right after StorageDevice is constructed.
                 if(deviceControlIF != null)
@@ -1262,6 +1262,23 @@ namespace DSS.DeviceOperation
                 ptr = IntPtr.Zero;
                 return false;
             }
+        }
+
+        /// <summary>
+        /// H.264機種用の制御インターフェイスを取得する
+        /// </summary>
+        /// <param name="controlIF">制御インターフェイス(持たない機種ではnull)</param>
+        /// <returns>SUCCESS / 持たない場合はNOT_IMPLEMENTED</returns>
+        private ResultCode GetDeviceControlIF(out IOLDMControl controlIF)
+        {
+            controlIF = null;
+            IntPtr pointer = IntPtr.Zero;
+            if (GetInterfaceFromSDK(typeof(IOLDMControl).GUID, out pointer) == false)
+            {
+                return ResultCode.NOT_IMPLEMENTED;
+            }
+            controlIF = (IOLDMControl)Marshal.GetObjectForIUnknown(pointer);
+            return ResultCode.SUCCESS;
         }
 
         /// <summary>

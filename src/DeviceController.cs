@@ -2816,7 +2816,7 @@ namespace DSS.DeviceOperation
                 }
 
                 COLDMRecorderCoreInfo rci = null;
-                ((IOLDMMinozaDeviceInfo2)odi).QueryODIInterface(ref DeviceManagerID.IID_IOLDMRecorderCoreInfo, ref getInterface);
+                ((IOLDMOlympusDeviceInfo2)odi).QueryODIInterface(ref DeviceManagerID.IID_IOLDMRecorderCoreInfo, ref getInterface);
                 if (getInterface == (IntPtr)0)
                 {
                     return false;
