@@ -32,7 +32,7 @@ namespace olydvmgr
     public interface IOLDMEnumDevice
     {
         int DeviceCount { get; }
-        void Next(ref COLDMDevice device);
+        void Next([In, Out] ref COLDMDevice device);
     }
 
     /// <summary>One connected device.</summary>

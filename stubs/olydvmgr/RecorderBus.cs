@@ -2,9 +2,22 @@
 // It is not a driver: it lists the recorders that the calling side has plugged in and tells the
 // advised sinks, from a thread of its own, what the calling side does to them.
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Threading;
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>Lets the compiler emit a module initializer for net48.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
 
 namespace olydvmgr
 {
@@ -168,29 +181,161 @@ namespace olydvmgr
     }
 
     /// <summary>
-    /// The device manager: enumerates the recorders plugged in at that moment and takes the sinks
-    /// that want to hear of changes.
+    /// The device manager's interface, through which COLDeviceManagerClass is called. The `ref`
+    /// interface parameters carry [In, Out]: without it Mono does not pass their values back.
     /// </summary>
-    public class COLDeviceManagerClass
+    [ComImport, Guid("3E0C5C2B-8B0F-4C61-9F0B-6F1B3C9A7D21"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IOLDeviceManager
     {
-        public void EnumDevices(ref COLDMEnumDevice enumDevice)
+        void EnumDevices([In, Out] ref COLDMEnumDevice enumDevice);
+        void GetDevice(uint handle, [In, Out] ref COLDMDevice device);
+        void Advise(IOLDMDeviceNotification sink, ref uint cookie);
+        void Unadvise(uint cookie);
+    }
+
+    /// <summary>
+    /// The device manager as a COM class, as the type library declares it: `new` makes a COM
+    /// object (so Marshal.ReleaseComObject works on it, as the library expects), whose calls reach
+    /// the DeviceManager object through its interface.
+    /// </summary>
+    [ComImport, Guid("9B7F5E31-2D4A-4E8C-A1F6-0C2B8D3E4F57"), ClassInterface(ClassInterfaceType.None)]
+    public class COLDeviceManagerClass : IOLDeviceManager
+    {
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public virtual extern void EnumDevices([In, Out] ref COLDMEnumDevice enumDevice);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public virtual extern void GetDevice(uint handle, [In, Out] ref COLDMDevice device);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public virtual extern void Advise(IOLDMDeviceNotification sink, ref uint cookie);
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        public virtual extern void Unadvise(uint cookie);
+    }
+
+    /// <summary>
+    /// There is no COM class registry here: when the assembly loads, Mono is told (through the
+    /// table behind ExtensibleClassFactory, which Mono consults when it creates a COM class) to make
+    /// each COLDeviceManagerClass over a new DeviceManager object.
+    /// </summary>
+    internal static class ManagerActivation
+    {
+        [ModuleInitializer]
+        internal static void Register()
         {
-            enumDevice = new DeviceEnumerator(RecorderBus.Connected());
+            FieldInfo table = typeof(ExtensibleClassFactory).GetField("hashtable", BindingFlags.NonPublic | BindingFlags.Static);
+            ObjectCreationDelegate create = outer => DeviceManager.Create();
+            ((Hashtable)table.GetValue(null))[typeof(COLDeviceManagerClass)] = create;
+        }
+    }
+
+    /// <summary>
+    /// The device manager: enumerates the recorders plugged in at that moment and takes the sinks
+    /// that want to hear of changes. It is a native COM object whose IOLDeviceManager entries are
+    /// written here, so that the enumerator it hands out reaches the caller as a COM object too (the
+    /// library releases it before it enumerates again).
+    /// </summary>
+    internal static class DeviceManager
+    {
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int QueryInterfaceCall(IntPtr self, ref Guid iid, out IntPtr ppv);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate uint CountCall(IntPtr self);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int EnumDevicesCall(IntPtr self, ref IntPtr enumDevice);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int GetDeviceCall(IntPtr self, uint handle, ref IntPtr device);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int AdviseCall(IntPtr self, IntPtr sink, ref uint cookie);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int UnadviseCall(IntPtr self, uint cookie);
+
+        private const int E_NOINTERFACE = unchecked((int)0x80004002);
+        private static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
+        private static readonly Delegate[] entries =
+        {
+            new QueryInterfaceCall(QueryInterface), new CountCall(AddRef), new CountCall(Release),
+            new EnumDevicesCall(EnumDevices), new GetDeviceCall(GetDevice), new AdviseCall(Advise), new UnadviseCall(Unadvise),
+        };
+        private static IntPtr vtable;
+
+        /// <summary>A new manager object: its vtable pointer, then its reference count.</summary>
+        internal static IntPtr Create()
+        {
+            lock (entries)
+            {
+                if (vtable == IntPtr.Zero)
+                {
+                    vtable = Marshal.AllocHGlobal(entries.Length * IntPtr.Size);
+                    for (int i = 0; i < entries.Length; i++)
+                    {
+                        Marshal.WriteIntPtr(vtable, i * IntPtr.Size, Marshal.GetFunctionPointerForDelegate(entries[i]));
+                    }
+                }
+            }
+            IntPtr self = Marshal.AllocHGlobal(IntPtr.Size + sizeof(int));
+            Marshal.WriteIntPtr(self, vtable);
+            Marshal.WriteInt32(self, IntPtr.Size, 1);
+            return self;
         }
 
-        public void GetDevice(uint handle, ref COLDMDevice device)
+        private static int QueryInterface(IntPtr self, ref Guid iid, out IntPtr ppv)
         {
-            device = RecorderBus.Find(handle);
+            ppv = IntPtr.Zero;
+            if (iid != IID_IUnknown && iid != typeof(IOLDeviceManager).GUID)
+            {
+                return E_NOINTERFACE;
+            }
+            AddRef(self);
+            ppv = self;
+            return 0;
         }
 
-        public void Advise(IOLDMDeviceNotification sink, ref uint cookie)
+        private static uint AddRef(IntPtr self)
         {
-            cookie = RecorderBus.Advise(sink);
+            lock (entries)
+            {
+                int count = Marshal.ReadInt32(self, IntPtr.Size) + 1;
+                Marshal.WriteInt32(self, IntPtr.Size, count);
+                return (uint)count;
+            }
         }
 
-        public void Unadvise(uint cookie)
+        private static uint Release(IntPtr self)
+        {
+            lock (entries)
+            {
+                int count = Marshal.ReadInt32(self, IntPtr.Size) - 1;
+                Marshal.WriteInt32(self, IntPtr.Size, count);
+                if (count == 0)
+                {
+                    Marshal.FreeHGlobal(self);
+                }
+                return (uint)count;
+            }
+        }
+
+        private static int EnumDevices(IntPtr self, ref IntPtr enumDevice)
+        {
+            enumDevice = ComObject.Wrap(new DeviceEnumerator(RecorderBus.Connected()));
+            return 0;
+        }
+
+        private static int GetDevice(IntPtr self, uint handle, ref IntPtr device)
+        {
+            Recorder recorder = RecorderBus.Find(handle);
+            device = recorder == null ? IntPtr.Zero : Marshal.GetComInterfaceForObject(recorder, typeof(COLDMDevice));
+            return 0;
+        }
+
+        private static int Advise(IntPtr self, IntPtr sink, ref uint cookie)
+        {
+            cookie = RecorderBus.Advise((IOLDMDeviceNotification)Marshal.GetObjectForIUnknown(sink));
+            return 0;
+        }
+
+        private static int Unadvise(IntPtr self, uint cookie)
         {
             RecorderBus.Unadvise(cookie);
+            return 0;
         }
     }
 
