@@ -13,6 +13,9 @@ static class Program
         Recorder directrec = new Recorder(RecorderKind.Directrec) { DeviceHandle = 2, VenderID = 0x7B4, ProductID = 0x22A, Mode = 2, SerialNumber = "DR-0002", Product = "Directrec Recorder", Version = 0x00020010 };
         RecorderBus.Plug(odi);
         RecorderBus.Plug(directrec);
+        // The machine's audio endpoints, as the AudioProc stand-in lists them.
+        Environment.SetEnvironmentVariable("AUDIOPROC_MICROPHONES", "Microphone Control (DVR);Microphone Control (DR)");
+        Environment.SetEnvironmentVariable("AUDIOPROC_SPEAKERS", "Speaker Control (DVR);Speaker Control (DR)");
 
         DeviceController controller = DeviceController.GetInstance();
         controller.DeviceConnectionNotify += (sender, e) =>
@@ -36,6 +39,11 @@ static class Program
             device.GetType(out type);
             device.GetMode(out mode);
             Console.WriteLine("recorder: {0}, serial {1}, version {2}, type {3}, mode {4}", model, serial, version, type, mode);
+
+            string microphone, speaker;
+            device.GetMicrophone(out microphone);
+            device.GetSpeaker(out speaker);
+            Console.WriteLine("paired with microphone '{0}' and speaker '{1}'", microphone, speaker);
 
             string authorID;
             device.GetAuthorID(out authorID);

@@ -104,6 +104,25 @@ namespace DSS.DeviceOperation.Tests
             }
         }
 
+        /// <summary>The machine's endpoints, as the AudioProc stand-in lists them.</summary>
+        public static void SetEndpoints(string microphones, string speakers)
+        {
+            Environment.SetEnvironmentVariable("AUDIOPROC_MICROPHONES", microphones);
+            Environment.SetEnvironmentVariable("AUDIOPROC_SPEAKERS", speakers);
+        }
+
+        /// <summary>Waits until the controller has dropped the endpoints that went away.</summary>
+        public void WaitForNoUnpairedEndpoint()
+        {
+            WaitUntil(() =>
+            {
+                string[] directrec, dvr, usb, directrecSpeakers, dvrSpeakers, usbSpeakers;
+                Controller.GetNoMatchMinozaMic(out directrec, out dvr, out usb);
+                Controller.GetNoMatchMinozaSpeaker(out directrecSpeakers, out dvrSpeakers, out usbSpeakers);
+                return directrec.Length + dvr.Length + usb.Length + directrecSpeakers.Length + dvrSpeakers.Length + usbSpeakers.Length == 0;
+            }, "endpoints that went away leave the controller's lists");
+        }
+
         public DeviceController.DeviceConnectEventArgs WaitForEvent(uint handle, DeviceController.DeviceConnectEvent kind)
         {
             DateTime end = DateTime.Now + Limit;

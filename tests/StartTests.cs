@@ -76,6 +76,7 @@ namespace DSS.DeviceOperation.Tests
                 Assert.Equal(0, example.ExitCode);
                 Assert.Contains("event: EventAddConnection", output);
                 Assert.Contains("event: EvendDisConnection", output);
+                Assert.Contains("paired with microphone 'Microphone Control (DVR)' and speaker 'Speaker Control (DVR)'", output);
                 Assert.Contains("disposed: 0 recorders listed", output);
             }
         }
