@@ -168,9 +168,9 @@ namespace DSS.DeviceOperation{
 		/// </summary>
 		void IDisposable.Dispose()
 		{
-			// Called whether or not the instance is enabled, so construction is always paired with
-			// one DecrementRefInvoke call.
-			DeviceController.DecrementRefInvoke();
+			// Only an enabled instance holds a reference to give back.
+			if (enable)
+				DeviceController.DecrementRefInvoke();
 		}
 
 	}

@@ -1132,9 +1132,9 @@ namespace DSS.DeviceOperation
             bool matchDVRMic = false;
             // A DR mic is paired only when exactly one candidate remains. With none or several,
             // the mic may be taken from the USB fallback below.
-            if ((directrecDevice != null) && (directrecMicList.Length == 1))
+            if (directrecDevice != null)
             {
-                if (directrecMicList.Length > 0)
+                if (directrecMicList.Length == 1)
                 {
                     directrecDevice.SetMicrophone(directrecMicList[0]);
                     matchDirectRecMic = true;
@@ -1145,9 +1145,9 @@ namespace DSS.DeviceOperation
             {
                 matchDirectRecMic = true;
             }
-            if ((dvrDevice != null) && (dvrMicList.Length == 1))
+            if (dvrDevice != null)
             {
-                if (dvrMicList.Length > 0)
+                if (dvrMicList.Length == 1)
                 {
                     dvrDevice.SetMicrophone(dvrMicList[0]);
                     matchDVRMic = true;
@@ -1223,11 +1223,10 @@ namespace DSS.DeviceOperation
                 return;
             }
             bool deviceChange = false;
-            // changeEnd is never updated and changeStart is reset on every pass. The elapsed-time
-            // test therefore does not end the loop; only a change in the endpoint count stops it.
+            // The loop ends when the endpoint count changes or 10 s after the wait started.
             while ((changeEnd.Subtract(changeStart) < waitTime) && (deviceChange == false))
             {
-                changeStart = DateTime.Now;
+                changeEnd = DateTime.Now;
                 List<string> nowDeviceList = null;
                 int nowCount = devControllerInstance.GetMicDeviceList(out nowDeviceList);
                 System.Diagnostics.Trace.WriteLine("audioMicDeviceList.Count = " + devControllerInstance.audioMicDeviceList.Count.ToString(),"now Device count = " + nowCount.ToString());
@@ -1284,11 +1283,10 @@ namespace DSS.DeviceOperation
             DateTime changeEnd = changeStart;
             System.TimeSpan waitTime = new TimeSpan(0, 0, 10);
             bool find = false;
-            // The time test has the same behaviour as in WaitRemoveMicrophone. The loop ends only
-            // once a name not in the cache appears.
+            // The loop ends once a name not in the cache appears, or 10 s after the wait started.
             while ((find == false) && (changeEnd.Subtract(changeStart) < waitTime))
             {
-                changeStart = DateTime.Now;
+                changeEnd = DateTime.Now;
                 List<string> nowList = null;
                 devControllerInstance.GetMicDeviceList(out nowList);
                 // This trace prints the speaker cache count next to the current mic count.
@@ -1794,7 +1792,7 @@ namespace DSS.DeviceOperation
             bool deviceChange = false;
             while ((changeEnd.Subtract(changeStart) < waitTime) && (deviceChange == false))
             {
-                changeStart = DateTime.Now;
+                changeEnd = DateTime.Now;
                 List<string> nowDeviceList = null;
                 int nowCount = devControllerInstance.GetSpeakerDeviceList(out nowDeviceList);
                 System.Diagnostics.Trace.WriteLine("audioSpeakerDeviceList.Count = " + devControllerInstance.audioSpeakerDeviceList.Count.ToString(),"now Device count = " + nowCount.ToString());
@@ -1845,7 +1843,7 @@ namespace DSS.DeviceOperation
             bool find = false;
             while ((find == false) && (changeEnd.Subtract(changeStart) < waitTime))
             {
-                changeStart = DateTime.Now;
+                changeEnd = DateTime.Now;
                 List<string> nowList = null;
                 devControllerInstance.GetSpeakerDeviceList(out nowList);
                 System.Diagnostics.Trace.WriteLine("now speaker count = " + nowList.Count.ToString() + "list speaker count = " + devControllerInstance.audioSpeakerDeviceList.Count.ToString());

@@ -914,7 +914,7 @@ namespace DSS.DeviceOperation
 				}else{
 					if( res == ResultCode.DVDM_ERROR_SUCCEED)
 					{
-						tempList.Add( "" );
+						while( tempList.Count < i - 1) tempList.Add( "" ); // 読めなかったフォルダの位置を空で埋める
 						tempList.Add( name );
 						anyError = true;
 					}

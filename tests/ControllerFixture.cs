@@ -27,6 +27,8 @@ namespace DSS.DeviceOperation.Tests
 
         public ControllerFixture()
         {
+            // The controller's endpoint waits each hold a pool thread for up to 10 s.
+            ThreadPool.SetMinThreads(32, 32);
             using (ManualResetEvent ready = new ManualResetEvent(false))
             {
                 uiThread = new Thread(() =>

@@ -32,27 +32,31 @@ namespace DSS.DeviceOperation.Tests
         public void AudioRecorderIsPairedWithTheEndpointsOfItsKindOrWithNone()
         {
             fixture.SettleAudioWaits();
+            ControllerFixture.SetEndpoints("", "");
+            Recorder unpaired = ControllerFixture.NewRecorder(RecorderKind.Odi, 2);
+            Device device = fixture.Plug(unpaired);
+            string[] directrec, dvr, usb;
+            fixture.Controller.GetNoMatchMinozaMic(out directrec, out dvr, out usb);
+            Assert.Empty(directrec);
+            Assert.Empty(dvr);
+            Assert.Empty(usb);
+            string name = null;
+            ControllerFixture.WaitUntil(() => device.GetFixMicrophone(out name) == ResultCode.NO_NOT_IMPLEMENTED_DEVICE
+                && device.GetFixSpeaker(out name) == ResultCode.NO_NOT_IMPLEMENTED_DEVICE, "the waits for its endpoints end");
+            Assert.Equal("", name);
+            Assert.Equal(ResultCode.NO_NOT_IMPLEMENTED_DEVICE, device.GetMicrophone(out name));
+            Assert.Equal("", name);
+            fixture.Unplug(unpaired);
+
             ControllerFixture.SetEndpoints("Microphone Control (DVR) J7", "Speaker Control (DVR) J7");
             Recorder paired = ControllerFixture.NewRecorder(RecorderKind.Odi, 2);
-            Device device = fixture.Plug(paired);
+            device = fixture.Plug(paired);
             ControllerFixture.WaitUntil(() => Microphone(device) != null && Speaker(device) != null, "pairing");
             Assert.Equal("Microphone Control (DVR) J7", Microphone(device));
             Assert.Equal("Speaker Control (DVR) J7", Speaker(device));
             ControllerFixture.SetEndpoints("", "");
             fixture.Unplug(paired);
             fixture.WaitForNoUnpairedEndpoint();
-
-            Recorder unpaired = ControllerFixture.NewRecorder(RecorderKind.Odi, 2);
-            device = fixture.Plug(unpaired);
-            string name;
-            Assert.Equal(ResultCode.ResultCode_NoMicDevice, device.GetFixMicrophone(out name));
-            Assert.Equal("", name);
-            string[] directrec, dvr, usb;
-            fixture.Controller.GetNoMatchMinozaMic(out directrec, out dvr, out usb);
-            Assert.Empty(directrec);
-            Assert.Empty(dvr);
-            Assert.Empty(usb);
-            fixture.Unplug(unpaired);
         }
 
         [Fact]
