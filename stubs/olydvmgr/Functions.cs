@@ -145,16 +145,12 @@ namespace olydvmgr
 
         public uint ButtonType { get; set; } = 1;
 
-        /// <summary>The mode of the last Advise (1 customized events, 0 physical ones).</summary>
-        public uint AdviseMode { get; private set; }
-
         public void Advise(IOLDMButtonNotification sink, ref uint cookie, uint mode)
         {
             lock (sinks)
             {
                 sinks[++lastCookie] = sink;
                 cookie = lastCookie;
-                AdviseMode = mode;
             }
         }
 

@@ -93,11 +93,6 @@ namespace olydvmgr
         {
             return At("PlayOptionArbiterInfo", index, (byte)0);
         }
-
-        public void SetPlayOptionArbiterInfo(uint index, byte value)
-        {
-            Put("PlayOptionArbiterInfo", index, value);
-        }
     }
 
     /// <summary>Record support information.</summary>

@@ -215,9 +215,6 @@ namespace olydvmgr
         public void set_DeleteLockFlg(ushort index, byte value) { Put("DeleteLockFlg", index, value); }
         public byte get_EncryptionFlg(ushort index) { return At("EncryptionFlg", index, (byte)0); }
         public void set_EncryptionFlg(ushort index, byte value) { Put("EncryptionFlg", index, value); }
-
-        /// <summary>The password last set for the entry (null when none).</summary>
-        public string GetEncryptionPassword(ushort index) { return At<string>("EncryptionPassward", index, null); }
         public void set_EncryptionPassward(ushort index, string value) { Put("EncryptionPassward", index, value); }
     }
 
