@@ -137,24 +137,22 @@ namespace olydvmgr
     {
     }
 
-    /// <summary>HID operation: the button type and the sinks that hear the buttons.</summary>
-    public class HidFunction : RecorderTable, COLDMHIDOperation
+    /// <summary>The sinks advised on one function, by cookie.</summary>
+    internal class SinkList<T>
     {
-        private readonly Dictionary<uint, IOLDMButtonNotification> sinks = new Dictionary<uint, IOLDMButtonNotification>();
+        private readonly Dictionary<uint, T> sinks = new Dictionary<uint, T>();
         private uint lastCookie;
 
-        public uint ButtonType { get; set; } = 1;
-
-        public void Advise(IOLDMButtonNotification sink, ref uint cookie, uint mode)
+        internal uint Add(T sink)
         {
             lock (sinks)
             {
                 sinks[++lastCookie] = sink;
-                cookie = lastCookie;
+                return lastCookie;
             }
         }
 
-        public void Unadvise(uint cookie)
+        internal void Remove(uint cookie)
         {
             lock (sinks)
             {
@@ -162,20 +160,37 @@ namespace olydvmgr
             }
         }
 
-        internal IOLDMButtonNotification[] Sinks()
+        internal T[] ToArray()
         {
             lock (sinks)
             {
-                return new List<IOLDMButtonNotification>(sinks.Values).ToArray();
+                return new List<T>(sinks.Values).ToArray();
             }
+        }
+    }
+
+    /// <summary>HID operation: the button type and the sinks that hear the buttons.</summary>
+    public class HidFunction : RecorderTable, COLDMHIDOperation
+    {
+        internal readonly SinkList<IOLDMButtonNotification> Sinks = new SinkList<IOLDMButtonNotification>();
+
+        public uint ButtonType { get; set; } = 1;
+
+        public void Advise(IOLDMButtonNotification sink, ref uint cookie, uint mode)
+        {
+            cookie = Sinks.Add(sink);
+        }
+
+        public void Unadvise(uint cookie)
+        {
+            Sinks.Remove(cookie);
         }
     }
 
     /// <summary>Directrec configuration: author ID, beep, click suppression, customizable buttons, key sinks.</summary>
     public class DirectrecFunction : RecorderTable, COLDMDirectrecConfigurationEx
     {
-        private readonly Dictionary<uint, IOLDMAcceleratorNotification> sinks = new Dictionary<uint, IOLDMAcceleratorNotification>();
-        private uint lastCookie;
+        internal readonly SinkList<IOLDMAcceleratorNotification> Sinks = new SinkList<IOLDMAcceleratorNotification>();
 
         public string UserID { get; set; } = "AUTHOR2";
         public byte BeepSound { get; set; } = 1;
@@ -212,27 +227,12 @@ namespace olydvmgr
 
         public void Advise(IOLDMAcceleratorNotification sink, ref uint cookie)
         {
-            lock (sinks)
-            {
-                sinks[++lastCookie] = sink;
-                cookie = lastCookie;
-            }
+            cookie = Sinks.Add(sink);
         }
 
         public void Unadvise(uint cookie)
         {
-            lock (sinks)
-            {
-                sinks.Remove(cookie);
-            }
-        }
-
-        internal IOLDMAcceleratorNotification[] Sinks()
-        {
-            lock (sinks)
-            {
-                return new List<IOLDMAcceleratorNotification>(sinks.Values).ToArray();
-            }
+            Sinks.Remove(cookie);
         }
     }
 

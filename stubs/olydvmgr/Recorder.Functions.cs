@@ -117,7 +117,7 @@ namespace olydvmgr
             HidFunction hid = Hid;
             RecorderBus.Post(() =>
             {
-                foreach (IOLDMButtonNotification sink in hid.Sinks())
+                foreach (IOLDMButtonNotification sink in hid.Sinks.ToArray())
                 {
                     sink.OnButtonChange(button, eventKind, 0);
                 }
@@ -134,7 +134,7 @@ namespace olydvmgr
             }
             RecorderBus.Post(() =>
             {
-                foreach (IOLDMAcceleratorNotification sink in directrec.Sinks())
+                foreach (IOLDMAcceleratorNotification sink in directrec.Sinks.ToArray())
                 {
                     sink.OnAcceleratorNotify(fVirt, key, 0);
                 }
