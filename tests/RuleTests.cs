@@ -19,11 +19,6 @@ namespace DSS.DeviceOperation.Tests
             this.fixture = fixture;
         }
 
-        private static ResultCode FixMicrophone(Device device, out string name)
-        {
-            return device.GetFixMicrophone(out name);
-        }
-
         [Fact]
         public void DirectrecRecorderWithoutItsOwnMicrophoneIsPairedWithTheOnlyUsbMicrophone()
         {
@@ -32,7 +27,7 @@ namespace DSS.DeviceOperation.Tests
             Recorder recorder = ControllerFixture.NewRecorder(RecorderKind.Directrec, 2);
             Device device = fixture.Plug(recorder);
             string name;
-            ControllerFixture.WaitUntil(() => FixMicrophone(device, out name) == ResultCode.NO_NOT_IMPLEMENTED_DEVICE, "the wait for its endpoint ends");
+            ControllerFixture.WaitUntil(() => device.GetFixMicrophone(out name) == ResultCode.NO_NOT_IMPLEMENTED_DEVICE, "the wait for its endpoint ends");
 
             // A USB microphone comes, unpaired; when the endpoints change again, pairing runs anew.
             ControllerFixture.SetEndpoints("USB Audio Microphone R1", "");
