@@ -1962,9 +1962,8 @@ namespace DSS.DeviceOperation
             // Length Check
             try
             {
-                // The length limit comes from the kept copy's splashMessageSize, which this method
-                // never assigns. Its value is whatever the kept object already held.
-                maxSplashMessageStrLen = keepAdvancedGeneral.splashMessageSize;
+                // The length limit comes from the setting being kept.
+                maxSplashMessageStrLen = advancedGeneral.splashMessageSize;
             }
             catch (Exception)
             {

@@ -46,7 +46,7 @@ namespace DSS.DeviceOperation.Tests
 
             string name;
             Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.SetFolderName((DeviceVoiceFolderNo)3, "MEETINGS"));
-            Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.GetFolderName((DeviceVoiceFolderNo)3, 1, out name));
+            Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.GetFolderName((DeviceVoiceFolderNo)3, out name));
             Assert.Equal("MEETINGS", name);
             Assert.Equal(ResultCode.DVDM_ERROR_INVALID_ARGUMENT, storage.GetFolderName((DeviceVoiceFolderNo)8, out name));
             Assert.Equal(ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH, storage.SetFolderName((DeviceVoiceFolderNo)3, new string('X', 17)));
@@ -128,6 +128,16 @@ namespace DSS.DeviceOperation.Tests
             Assert.Equal(ResultCode.EC_OK, settings.SetBasicDisplaySetting(changed, UpdateOption.HardWrite));
             settings.GetBasicDisplaySetting(out read);
             Assert.Equal(changed.contrastSetting, read.contrastSetting);
+
+            AdvancedGeneralSetting advanced, kept;
+            Assert.Equal(ResultCode.EC_OK, settings.GetAdvancedGeneralSetting(out advanced));
+            advanced.splashMessageStr = "KEEP ME";
+            Assert.True(settings.SetAdvancedGeneralSettingKeepData(advanced));
+            settings.GetAdvancedGeneralSettingKeepData(out kept);
+            Assert.Equal("KEEP ME", kept.splashMessageStr);
+            advanced.splashMessageStr = new string('X', advanced.splashMessageSize + 1);
+            Assert.False(settings.SetAdvancedGeneralSettingKeepData(advanced));
+            Assert.Equal("KEEP ME", kept.splashMessageStr);
             fixture.Unplug(recorder);
         }
 
