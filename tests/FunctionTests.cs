@@ -173,7 +173,10 @@ namespace DSS.DeviceOperation.Tests
                 Assert.True(device.Flush());
             });
             Assert.NotNull(flushed);
+            ODIDevice unplugged = device.storageDev.odiDev;
             fixture.Unplug(recorder);
+            // The controller releases the recorder's parts after it has announced the disconnect.
+            ControllerFixture.WaitUntil(() => unplugged.ResetAll() == ResultCode.RESULT_CODE_ERR_ILLEGAL, "ResetAll of an unplugged recorder is refused");
         }
 
         [Fact]

@@ -37,6 +37,11 @@ namespace DSS.DeviceOperation.Tests
 
             fixture.Unplug(recorder);
             ControllerFixture.WaitUntil(() => !fixture.ListedDevices().Contains(device), "the unplugged recorder leaves the list");
+
+            Recorder storageOnly = ControllerFixture.NewRecorder(RecorderKind.Odi, 1);
+            device = fixture.Plug(storageOnly);
+            fixture.Unplug(storageOnly);
+            ControllerFixture.WaitUntil(() => !fixture.ListedDevices().Contains(device), "the unplugged storage-mode recorder leaves the list");
         }
 
         [Fact]

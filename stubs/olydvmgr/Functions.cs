@@ -79,7 +79,8 @@ namespace olydvmgr
 
         public void set_FolderName(byte folderNo, string name)
         {
-            NameFolder(general != null ? general.ActiveMediaSetting : (byte)0, folderNo, name);
+            // Without a volume number a folder name is volume 0's, as a read without one reads it.
+            NameFolder(0, folderNo, name);
         }
 
         /// <summary>Names a folder (1..7) on a volume; null leaves it unnamed.</summary>
@@ -90,7 +91,7 @@ namespace olydvmgr
 
         public void QueryMinozaDeviceInfoEx(ref Guid riid, ref IntPtr ppv)
         {
-            ppv = riid == typeof(IOLDMMinozaDeviceInfo2).GUID ? Marshal.GetIUnknownForObject(deviceInfo) : IntPtr.Zero;
+            ppv = riid == typeof(IOLDMMinozaDeviceInfo2).GUID ? ComObject.Wrap(deviceInfo) : IntPtr.Zero;
         }
 
         public void QueryMinozaDeviceInfo(ref IOLDMMinozaDeviceInfo info)

@@ -63,7 +63,7 @@ namespace olydvmgr
             }
             DeviceInfo = new DeviceInfoFunction(this);
             AddTable(DeviceInfo);
-            CoreInfo = classic ? new CoreInfoTable("DS-3500", 0x3500, 0x3501) { Version = 2 } : new CoreInfoTable("DS-9500", 0x9500, 0x9501);
+            CoreInfo = classic ? new CoreInfoTable("ODI-2", 0x0200, 0x0201) { Version = 2 } : new CoreInfoTable("ODI-3", 0x0300, 0x0301);
             DeviceInfo.Answer(typeof(IOLDMRecorderCoreInfo2).GUID, CoreInfo);
             DeviceInfo.Answer(typeof(COLDMRecorderCoreInfo).GUID, CoreInfo);
             DeviceInfo.Answer(typeof(IOLDMDisplaySupportInfo).GUID, DisplaySupport = new DisplaySupportTable());
@@ -102,10 +102,10 @@ namespace olydvmgr
             Storage = new StorageFunction();
             Dvr = new DvrFunction(DeviceInfo, BasicGeneral);
             Control = new ControlFunction();
-            AddFunction(typeof(IOLDMStorageOperation).GUID, Storage, Needs.Storage);
-            AddFunction(typeof(IOLDMDVRConfiguration3).GUID, Dvr, Needs.Storage);
+            AddFunction(typeof(IOLDMStorageOperation).GUID, Storage, Needs.Storage, comObject: true);
+            AddFunction(typeof(IOLDMDVRConfiguration3).GUID, Dvr, Needs.Storage, comObject: true);
             // Device.Flush and the controller's product-ID lookup ask for it in any mode.
-            AddFunction(classic ? typeof(COLDMDVRConfiguration).GUID : typeof(IOLDMDVRConfiguration4).GUID, Dvr, Needs.Nothing);
+            AddFunction(classic ? typeof(COLDMDVRConfiguration).GUID : typeof(IOLDMDVRConfiguration4).GUID, Dvr, Needs.Nothing, comObject: true);
             AddFunction(typeof(IOLDMControl).GUID, Control, Needs.Storage, comObject: true);
             AddFunction(typeof(COLDMHIDOperation).GUID, Hid, Needs.Hid);
             AddFunction(typeof(COLDMAudioControl).GUID, Audio, Needs.Audio, comObject: true);

@@ -59,8 +59,8 @@ namespace olydvmgr
                     return;
                 }
             }
-            uint bits = recorder.EventBits;
-            Post(() => Notify(DeviceDisConnect, recorder.DeviceHandle, bits));
+            // An unplugged recorder takes every part with it: the storage and the HID part.
+            Post(() => Notify(DeviceDisConnect, recorder.DeviceHandle, 1u | 2u));
         }
 
         /// <summary>Reports a change of one of the recorder's settings (param3 = large &lt;&lt; 16 | small).</summary>
@@ -236,10 +236,6 @@ namespace olydvmgr
     internal static class DeviceManager
     {
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate int QueryInterfaceCall(IntPtr self, ref Guid iid, out IntPtr ppv);
-        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate uint CountCall(IntPtr self);
-        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int EnumDevicesCall(IntPtr self, ref IntPtr enumDevice);
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int GetDeviceCall(IntPtr self, uint handle, ref IntPtr device);
@@ -248,81 +244,25 @@ namespace olydvmgr
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate int UnadviseCall(IntPtr self, uint cookie);
 
-        private const int E_NOINTERFACE = unchecked((int)0x80004002);
-        private static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
-        private static readonly Delegate[] entries =
-        {
-            new QueryInterfaceCall(QueryInterface), new CountCall(AddRef), new CountCall(Release),
-            new EnumDevicesCall(EnumDevices), new GetDeviceCall(GetDevice), new AdviseCall(Advise), new UnadviseCall(Unadvise),
-        };
-        private static IntPtr vtable;
+        private static readonly NativeClass manager = new NativeClass(new[] { typeof(IOLDeviceManager).GUID },
+            new EnumDevicesCall(EnumDevices), new GetDeviceCall(GetDevice), new AdviseCall(Advise), new UnadviseCall(Unadvise));
 
-        /// <summary>A new manager object: its vtable pointer, then its reference count.</summary>
+        /// <summary>A new manager object.</summary>
         internal static IntPtr Create()
         {
-            lock (entries)
-            {
-                if (vtable == IntPtr.Zero)
-                {
-                    vtable = Marshal.AllocHGlobal(entries.Length * IntPtr.Size);
-                    for (int i = 0; i < entries.Length; i++)
-                    {
-                        Marshal.WriteIntPtr(vtable, i * IntPtr.Size, Marshal.GetFunctionPointerForDelegate(entries[i]));
-                    }
-                }
-            }
-            IntPtr self = Marshal.AllocHGlobal(IntPtr.Size + sizeof(int));
-            Marshal.WriteIntPtr(self, vtable);
-            Marshal.WriteInt32(self, IntPtr.Size, 1);
-            return self;
-        }
-
-        private static int QueryInterface(IntPtr self, ref Guid iid, out IntPtr ppv)
-        {
-            ppv = IntPtr.Zero;
-            if (iid != IID_IUnknown && iid != typeof(IOLDeviceManager).GUID)
-            {
-                return E_NOINTERFACE;
-            }
-            AddRef(self);
-            ppv = self;
-            return 0;
-        }
-
-        private static uint AddRef(IntPtr self)
-        {
-            lock (entries)
-            {
-                int count = Marshal.ReadInt32(self, IntPtr.Size) + 1;
-                Marshal.WriteInt32(self, IntPtr.Size, count);
-                return (uint)count;
-            }
-        }
-
-        private static uint Release(IntPtr self)
-        {
-            lock (entries)
-            {
-                int count = Marshal.ReadInt32(self, IntPtr.Size) - 1;
-                Marshal.WriteInt32(self, IntPtr.Size, count);
-                if (count == 0)
-                {
-                    Marshal.FreeHGlobal(self);
-                }
-                return (uint)count;
-            }
+            return manager.Create();
         }
 
         private static int EnumDevices(IntPtr self, ref IntPtr enumDevice)
         {
-            enumDevice = ComObject.Wrap(new DeviceEnumerator(RecorderBus.Connected()));
+            enumDevice = DeviceEnumerator.Create(RecorderBus.Connected());
             return 0;
         }
 
         private static int GetDevice(IntPtr self, uint handle, ref IntPtr device)
         {
             Recorder recorder = RecorderBus.Find(handle);
-            device = recorder == null ? IntPtr.Zero : Marshal.GetComInterfaceForObject(recorder, typeof(COLDMDevice));
+            device = recorder == null ? IntPtr.Zero : ComObject.Wrap(recorder);
             return 0;
         }
 
@@ -339,25 +279,145 @@ namespace olydvmgr
         }
     }
 
-    /// <summary>A snapshot of the recorders connected when it was made.</summary>
-    internal class DeviceEnumerator : COLDMEnumDevice, IOLDMEnumDevice
+    /// <summary>
+    /// A snapshot of the recorders connected when it was made. It is a native COM object, so that
+    /// Next hands each recorder out as a COM object the library can release (a managed enumerator's
+    /// answer would reach the caller as the Recorder itself).
+    /// </summary>
+    internal static class DeviceEnumerator
     {
-        private readonly Recorder[] recorders;
-        private int next;
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int DeviceCountCall(IntPtr self, out int count);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int NextCall(IntPtr self, ref IntPtr device);
 
-        internal DeviceEnumerator(Recorder[] recorders)
+        private static readonly Dictionary<IntPtr, Queue<Recorder>> snapshots = new Dictionary<IntPtr, Queue<Recorder>>();
+        private static readonly Dictionary<IntPtr, int> counts = new Dictionary<IntPtr, int>();
+        private static readonly NativeClass enumerator = new NativeClass(new[] { typeof(COLDMEnumDevice).GUID, typeof(IOLDMEnumDevice).GUID },
+            new DeviceCountCall(DeviceCount), new NextCall(Next)) { Freed = Forget };
+
+        internal static IntPtr Create(Recorder[] recorders)
         {
-            this.recorders = recorders;
+            IntPtr self = enumerator.Create();
+            lock (snapshots)
+            {
+                snapshots[self] = new Queue<Recorder>(recorders);
+                counts[self] = recorders.Length;
+            }
+            return self;
         }
 
-        public int DeviceCount
+        private static int DeviceCount(IntPtr self, out int count)
         {
-            get { return recorders.Length; }
+            lock (snapshots)
+            {
+                count = counts[self];
+            }
+            return 0;
         }
 
-        public void Next(ref COLDMDevice device)
+        private static int Next(IntPtr self, ref IntPtr device)
         {
-            device = next < recorders.Length ? recorders[next++] : null;
+            lock (snapshots)
+            {
+                Queue<Recorder> left = snapshots[self];
+                device = left.Count > 0 ? ComObject.Wrap(left.Dequeue()) : IntPtr.Zero;
+            }
+            return 0;
+        }
+
+        private static void Forget(IntPtr self)
+        {
+            lock (snapshots)
+            {
+                snapshots.Remove(self);
+                counts.Remove(self);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A native COM class: each object is its vtable pointer (IUnknown's entries, then the given
+    /// methods) and its reference count, and answers IUnknown and the given IIDs.
+    /// </summary>
+    internal sealed class NativeClass
+    {
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate int QueryInterfaceCall(IntPtr self, ref Guid iid, out IntPtr ppv);
+        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+        private delegate uint CountCall(IntPtr self);
+
+        private const int E_NOINTERFACE = unchecked((int)0x80004002);
+        private static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
+        private readonly Guid[] iids;
+        private readonly List<Delegate> entries;
+        private IntPtr vtable;
+
+        /// <summary>Called with an object whose last reference went, before its memory is freed.</summary>
+        internal Action<IntPtr> Freed { get; set; }
+
+        internal NativeClass(Guid[] iids, params Delegate[] methods)
+        {
+            this.iids = iids;
+            entries = new List<Delegate> { new QueryInterfaceCall(QueryInterface), new CountCall(AddRef), new CountCall(Release) };
+            entries.AddRange(methods);
+        }
+
+        internal IntPtr Create()
+        {
+            lock (entries)
+            {
+                if (vtable == IntPtr.Zero)
+                {
+                    vtable = Marshal.AllocHGlobal(entries.Count * IntPtr.Size);
+                    for (int i = 0; i < entries.Count; i++)
+                    {
+                        Marshal.WriteIntPtr(vtable, i * IntPtr.Size, Marshal.GetFunctionPointerForDelegate(entries[i]));
+                    }
+                }
+            }
+            IntPtr self = Marshal.AllocHGlobal(IntPtr.Size + sizeof(int));
+            Marshal.WriteIntPtr(self, vtable);
+            Marshal.WriteInt32(self, IntPtr.Size, 1);
+            return self;
+        }
+
+        private int QueryInterface(IntPtr self, ref Guid iid, out IntPtr ppv)
+        {
+            ppv = IntPtr.Zero;
+            if (iid != IID_IUnknown && Array.IndexOf(iids, iid) < 0)
+            {
+                return E_NOINTERFACE;
+            }
+            AddRef(self);
+            ppv = self;
+            return 0;
+        }
+
+        private uint AddRef(IntPtr self)
+        {
+            lock (entries)
+            {
+                int count = Marshal.ReadInt32(self, IntPtr.Size) + 1;
+                Marshal.WriteInt32(self, IntPtr.Size, count);
+                return (uint)count;
+            }
+        }
+
+        private uint Release(IntPtr self)
+        {
+            int count;
+            lock (entries)
+            {
+                count = Marshal.ReadInt32(self, IntPtr.Size) - 1;
+                Marshal.WriteInt32(self, IntPtr.Size, count);
+            }
+            if (count == 0)
+            {
+                Freed?.Invoke(self);
+                Marshal.FreeHGlobal(self);
+            }
+            return (uint)count;
         }
     }
 }
