@@ -216,46 +216,21 @@ namespace olydvmgr
     /// </summary>
     internal static class ComObject
     {
-        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate int QueryInterfaceCall(IntPtr self, ref Guid iid, out IntPtr ppv);
-        [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate uint CountCall(IntPtr self);
-
-        private static readonly Guid IID_IUnknown = new Guid("00000000-0000-0000-C000-000000000046");
-        private static readonly QueryInterfaceCall queryInterface = QueryInterface;
-        private static readonly CountCall addRef = AddRef;
-        private static readonly CountCall release = Release;
         private static readonly Dictionary<IntPtr, IntPtr> targets = new Dictionary<IntPtr, IntPtr>();
-        private static readonly Dictionary<IntPtr, int> counts = new Dictionary<IntPtr, int>();
-        private static IntPtr vtable;
+        private static readonly NativeClass wrapper = new NativeClass(new Guid[0]) { Forward = QueryTarget, Freed = Forget };
 
         internal static IntPtr Wrap(object target)
         {
+            IntPtr self = wrapper.Create();
             lock (targets)
             {
-                if (vtable == IntPtr.Zero)
-                {
-                    vtable = Marshal.AllocHGlobal(3 * IntPtr.Size);
-                    Marshal.WriteIntPtr(vtable, 0, Marshal.GetFunctionPointerForDelegate(queryInterface));
-                    Marshal.WriteIntPtr(vtable, IntPtr.Size, Marshal.GetFunctionPointerForDelegate(addRef));
-                    Marshal.WriteIntPtr(vtable, 2 * IntPtr.Size, Marshal.GetFunctionPointerForDelegate(release));
-                }
-                IntPtr self = Marshal.AllocHGlobal(IntPtr.Size);
-                Marshal.WriteIntPtr(self, vtable);
                 targets[self] = Marshal.GetIUnknownForObject(target);
-                counts[self] = 1;
-                return self;
             }
+            return self;
         }
 
-        private static int QueryInterface(IntPtr self, ref Guid iid, out IntPtr ppv)
+        private static int QueryTarget(IntPtr self, ref Guid iid, out IntPtr ppv)
         {
-            if (iid == IID_IUnknown)
-            {
-                AddRef(self);
-                ppv = self;
-                return 0;
-            }
             IntPtr target;
             lock (targets)
             {
@@ -264,27 +239,12 @@ namespace olydvmgr
             return Marshal.QueryInterface(target, ref iid, out ppv);
         }
 
-        private static uint AddRef(IntPtr self)
+        private static void Forget(IntPtr self)
         {
             lock (targets)
             {
-                return (uint)++counts[self];
-            }
-        }
-
-        private static uint Release(IntPtr self)
-        {
-            lock (targets)
-            {
-                int count = --counts[self];
-                if (count == 0)
-                {
-                    Marshal.Release(targets[self]);
-                    targets.Remove(self);
-                    counts.Remove(self);
-                    Marshal.FreeHGlobal(self);
-                }
-                return (uint)count;
+                Marshal.Release(targets[self]);
+                targets.Remove(self);
             }
         }
     }

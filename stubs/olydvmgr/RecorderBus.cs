@@ -343,7 +343,7 @@ namespace olydvmgr
     internal sealed class NativeClass
     {
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        private delegate int QueryInterfaceCall(IntPtr self, ref Guid iid, out IntPtr ppv);
+        internal delegate int QueryInterfaceCall(IntPtr self, ref Guid iid, out IntPtr ppv);
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
         private delegate uint CountCall(IntPtr self);
 
@@ -352,6 +352,9 @@ namespace olydvmgr
         private readonly Guid[] iids;
         private readonly List<Delegate> entries;
         private IntPtr vtable;
+
+        /// <summary>Answers, for an object, the IIDs that the class does not list; unset, they are refused.</summary>
+        internal QueryInterfaceCall Forward { get; set; }
 
         /// <summary>Called with an object whose last reference went, before its memory is freed.</summary>
         internal Action<IntPtr> Freed { get; set; }
@@ -384,10 +387,10 @@ namespace olydvmgr
 
         private int QueryInterface(IntPtr self, ref Guid iid, out IntPtr ppv)
         {
-            ppv = IntPtr.Zero;
             if (iid != IID_IUnknown && Array.IndexOf(iids, iid) < 0)
             {
-                return E_NOINTERFACE;
+                ppv = IntPtr.Zero;
+                return Forward != null ? Forward(self, ref iid, out ppv) : E_NOINTERFACE;
             }
             AddRef(self);
             ppv = self;
