@@ -55,6 +55,9 @@ namespace DSS.DeviceOperation.Tests
             Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.SetJobNumber(42));
             Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.GetJobNumber(out job));
             Assert.Equal(42u, job);
+            DateTime when = new DateTime(2031, 7, 14, 9, 26, 53);
+            Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.SetDate(when));
+            Assert.Equal(when, recorder.Dvr.DateAndTime);
 
             DVRConfiguration configuration;
             Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.GetDVRConfiguration(out configuration));

@@ -35,10 +35,27 @@ namespace olydvmgr
     }
 
     /// <summary>
+    /// IOLDMDVRConfiguration3 as the stand-in serves it through COM: the same slots, with the date
+    /// received as the OLE automation date that a caller's DateTime is marshalled to.
+    /// </summary>
+    [ComImport, Guid("83081CF0-07CC-47DD-A1C8-881A19D2D8C5"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IServedDVRConfiguration3
+    {
+        double DateAndTime { set; }
+        byte DownloadProgress { set; }
+        uint JobNumber { get; set; }
+        string SerialID { get; }
+        string UserID { get; set; }
+        string get_FolderNameEx(byte volumeNo, byte folderNo);
+        void QueryMinozaDeviceInfoEx(ref Guid riid, ref IntPtr ppv);
+        void set_FolderName(byte folderNo, string name);
+    }
+
+    /// <summary>
     /// DVR configuration (versions 1 to 3 are one object): author ID, job number, date, folder names;
     /// it leads to the recorder's device info.
     /// </summary>
-    public class DvrFunction : RecorderTable, IOLDMDVRConfiguration3, COLDMDVRConfiguration, IOLDMDVRConfiguration4
+    public class DvrFunction : RecorderTable, IServedDVRConfiguration3, COLDMDVRConfiguration, IOLDMDVRConfiguration4
     {
         private readonly DeviceInfoFunction deviceInfo;
         private readonly BasicGeneralTable general;
@@ -70,6 +87,11 @@ namespace olydvmgr
         public string SerialID { get; set; } = "0000000001";
         public uint JobNumber { get; set; }
         public DateTime DateAndTime { get; set; } = new DateTime(2020, 1, 1);
+
+        double IServedDVRConfiguration3.DateAndTime
+        {
+            set { DateAndTime = DateTime.FromOADate(value); }
+        }
         public byte DownloadProgress { get; set; }
 
         public string get_FolderNameEx(byte volumeNo, byte folderNo)
