@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using DSS.DeviceOperation;
@@ -81,16 +82,25 @@ namespace DSS.DeviceOperation.Tests
             return WaitForEvent(recorder.DeviceHandle, DeviceController.DeviceConnectEvent.EventAddConnection).targetDevice;
         }
 
-        /// <summary>Unplugs the recorder and waits for the disconnect event.</summary>
+        /// <summary>
+        /// Unplugs the recorder and waits for the disconnect event. The controller starts the waits
+        /// for an audio recorder's endpoints to go once it has taken the recorder off its list.
+        /// </summary>
         public void Unplug(Recorder recorder)
         {
             RecorderBus.Unplug(recorder);
-            WaitForEvent(recorder.DeviceHandle, DeviceController.DeviceConnectEvent.EvendDisConnection);
+            Device device = WaitForEvent(recorder.DeviceHandle, DeviceController.DeviceConnectEvent.EvendDisConnection).targetDevice;
+            if (recorder.Mode == 2 || recorder.Mode == 4)
+            {
+                WaitUntil(() => Array.IndexOf(ListedDevices(), device) < 0, "the recorder leaves the list");
+                NoteAudioWaits();
+            }
         }
 
         /// <summary>
-        /// A recorder that comes in audio mode starts the controller's threads that wait up to 10 s
-        /// for its microphone and speaker endpoints; tests of endpoint pairing let them end first.
+        /// A recorder that comes or goes in audio mode starts the controller's threads that wait up to
+        /// 10 s for its microphone and speaker endpoints to come or go, changing the controller's
+        /// endpoint lists; tests of endpoint pairing let them end first.
         /// </summary>
         public void NoteAudioWaits()
         {
@@ -113,16 +123,14 @@ namespace DSS.DeviceOperation.Tests
             Environment.SetEnvironmentVariable("AUDIOPROC_SPEAKERS", speakers);
         }
 
-        /// <summary>Waits until the controller has dropped the endpoints that went away.</summary>
+        /// <summary>Waits until the waits of the last unplug have ended; then no endpoint that went away is left unpaired.</summary>
         public void WaitForNoUnpairedEndpoint()
         {
-            WaitUntil(() =>
-            {
-                string[] directrec, dvr, usb, directrecSpeakers, dvrSpeakers, usbSpeakers;
-                Controller.GetNoMatchMinozaMic(out directrec, out dvr, out usb);
-                Controller.GetNoMatchMinozaSpeaker(out directrecSpeakers, out dvrSpeakers, out usbSpeakers);
-                return directrec.Length + dvr.Length + usb.Length + directrecSpeakers.Length + dvrSpeakers.Length + usbSpeakers.Length == 0;
-            }, "endpoints that went away leave the controller's lists");
+            SettleAudioWaits();
+            string[] directrec, dvr, usb, directrecSpeakers, dvrSpeakers, usbSpeakers;
+            Controller.GetNoMatchMinozaMic(out directrec, out dvr, out usb);
+            Controller.GetNoMatchMinozaSpeaker(out directrecSpeakers, out dvrSpeakers, out usbSpeakers);
+            Assert.Empty(directrec.Concat(dvr).Concat(usb).Concat(directrecSpeakers).Concat(dvrSpeakers).Concat(usbSpeakers));
         }
 
         public DeviceController.DeviceConnectEventArgs WaitForEvent(uint handle, DeviceController.DeviceConnectEvent kind)
