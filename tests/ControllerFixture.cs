@@ -74,7 +74,7 @@ namespace DSS.DeviceOperation.Tests
         /// <summary>Plugs the recorder in and returns the Device that the add event announced.</summary>
         public Device Plug(Recorder recorder)
         {
-            if (recorder.Mode == 2 || recorder.Mode == 4)
+            if (StartsAudioWaits(recorder))
             {
                 NoteAudioWaits();
             }
@@ -90,7 +90,7 @@ namespace DSS.DeviceOperation.Tests
         {
             RecorderBus.Unplug(recorder);
             Device device = WaitForEvent(recorder.DeviceHandle, DeviceController.DeviceConnectEvent.EvendDisConnection).targetDevice;
-            if (recorder.Mode == 2 || recorder.Mode == 4)
+            if (StartsAudioWaits(recorder))
             {
                 WaitUntil(() => Array.IndexOf(ListedDevices(), device) < 0, "the recorder leaves the list");
                 NoteAudioWaits();
@@ -102,6 +102,11 @@ namespace DSS.DeviceOperation.Tests
         /// 10 s for its microphone and speaker endpoints to come or go, changing the controller's
         /// endpoint lists; tests of endpoint pairing let them end first.
         /// </summary>
+        private static bool StartsAudioWaits(Recorder recorder)
+        {
+            return recorder.Mode == 2 || recorder.Mode == 4;
+        }
+
         public void NoteAudioWaits()
         {
             lastAudioWaits = DateTime.Now;

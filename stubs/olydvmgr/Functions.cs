@@ -92,6 +92,7 @@ namespace olydvmgr
         {
             set { DateAndTime = DateTime.FromOADate(value); }
         }
+
         public byte DownloadProgress { get; set; }
 
         public string get_FolderNameEx(byte volumeNo, byte folderNo)
