@@ -364,11 +364,14 @@ namespace DSS.DeviceOperation
             while (connectDeviceList.Count != 0)
             {
                 Device targetDevice = connectDeviceList[0];
-                COLDMDevice coldeviceDevice = null;
-                deviceManager.GetDevice(targetDevice.GetDeviceHandle(), ref coldeviceDevice);
-                // ProcessDisConnectDevice is expected to remove the head of the list. If it
-                // returns early without removing it, this loop does not end.
-                ProcessDisConnectDevice(targetDevice.GetDeviceHandle(), ((IOLDMDevice)coldeviceDevice).Mode);
+                // Every part of the device goes. A device that is changing mode is kept by
+                // ProcessDisConnectDevice, so it is taken off the list here.
+                ProcessDisConnectDevice(targetDevice.GetDeviceHandle(), (uint)(EventDeviceType.StorageDevice | EventDeviceType.HidDevice));
+                if (connectDeviceList.Contains(targetDevice))
+                {
+                    RemoveDeviceFromList(targetDevice);
+                    targetDevice.Dispose();
+                }
             }
 
             if (enumDev != null)
@@ -383,6 +386,17 @@ namespace DSS.DeviceOperation
                 catch (System.Exception /*err*/)
                 {
                     System.Diagnostics.Trace.WriteLine("ERR : Release Enum");
+                }
+            }
+            if (deviceNotify != null)
+            {
+                try
+                {
+                    deviceManager.Unadvise(cookieAdvise);
+                }
+                catch (System.Exception /*err*/)
+                {
+                    System.Diagnostics.Trace.WriteLine("ERR! : Device Controller Unadvise");
                 }
             }
             try
@@ -619,6 +633,10 @@ namespace DSS.DeviceOperation
 
                 deviceManager = null;
             }
+
+            // The hidden control is disposed on the thread that created it, after the work already
+            // queued to it.
+            invokeControl.BeginInvoke(new MethodInvoker(invokeControl.Dispose));
 
             LogInfo(CLASS_NAME, "ReleaseProcess", "[999] End");
         }
@@ -920,10 +938,13 @@ namespace DSS.DeviceOperation
                 }
                 if (micList[i].audioDeviceName.CompareTo(deleteMicName) == 0)
                 {
-                    // If deleteMicName is not in the list, removePosition stays -1 and the indexer
-                    // below throws.
                     removePosition = i;
                 }
+            }
+            // A name that is not in the list leaves nothing to remove.
+            if (removePosition == -1)
+            {
+                return targetMicName;
             }
             // Dropping an entry that is unpaired, or that matches the mic being searched for,
             // leaves every other pairing alone.
@@ -1515,6 +1536,10 @@ namespace DSS.DeviceOperation
                 {
                     removePosition = i;
                 }
+            }
+            if (removePosition == -1)
+            {
+                return targetSpeakerName;
             }
             if ((matchPosition == removePosition) || (speakerList[removePosition].matchingDevice == null))
             {
@@ -2482,10 +2507,12 @@ namespace DSS.DeviceOperation
                     break;
 
                 case ConnectDeviceJobType.NewDevice:
-                    // A new Device is added to the list without taking lockDeviceList, on the UI
-                    // thread.
+                    // A new Device is added to the list under lockDeviceList, on the UI thread.
                     DeviceData = new Device(dmDevice);
-                    connectDeviceList.Add(DeviceData);
+                    lock (lockDeviceList)
+                    {
+                        connectDeviceList.Add(DeviceData);
+                    }
                     if ((startEvent == true) && (DeviceConnectionNotify != null) && (!endProcess))
                     {
                         DeviceConnectEventArgs addEventArgs = new DeviceConnectEventArgs(DeviceConnectEvent.EventAddConnection, DeviceData, deviceType);
@@ -2787,6 +2814,7 @@ namespace DSS.DeviceOperation
 
                 COLDMDVRConfiguration dvrConfiguration = null;
                 dvrConfiguration = (COLDMDVRConfiguration)System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(getInterface);
+                System.Runtime.InteropServices.Marshal.Release(getInterface);
                 if (dvrConfiguration == null)
                 {
                     return false;
@@ -2801,6 +2829,7 @@ namespace DSS.DeviceOperation
                         return false;
                     }
                     odi = (COLDMMinozaDeviceInfo)System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(getInterface);
+                    System.Runtime.InteropServices.Marshal.Release(getInterface);
                 }
                 else
                 {
@@ -2820,6 +2849,7 @@ namespace DSS.DeviceOperation
                     return false;
                 }
                 rci = (COLDMRecorderCoreInfo)System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(getInterface);
+                System.Runtime.InteropServices.Marshal.Release(getInterface);
                 if (rci == null)
                 {
                     return false;

@@ -42,17 +42,27 @@ namespace DSS.DeviceOperation.Tests
         }
 
         [Fact]
-        public void WaitForAMicrophoneThatNeverComesEndsAtItsLimit()
+        public void WaitsForEndpointsThatNeverComeOrGoEndAtTheirLimit()
         {
             fixture.SettleAudioWaits();
-            ControllerFixture.SetEndpoints("", "");
+            ControllerFixture.SetEndpoints("Line In W", "Line Out W");
+            DeviceController.WaitAddMicrophone(null);
+            DeviceController.WaitAddSpeaker(null);
             Recorder recorder = ControllerFixture.NewRecorder(RecorderKind.Odi, 2);
             Device device = fixture.Plug(recorder);
             Task wait = Task.Run(() => DeviceController.WaitAddMicrophone(device));
+            Task micStays = Task.Run(() => DeviceController.WaitRemoveMicrophone("Line In W"));
+            Task speakerStays = Task.Run(() => DeviceController.WaitRemoveSpeaker("Line Out W"));
             Assert.True(wait.Wait(TimeSpan.FromSeconds(14)), "WaitAddMicrophone did not end");
+            Assert.True(micStays.Wait(TimeSpan.FromSeconds(3)), "WaitRemoveMicrophone did not end");
+            Assert.True(speakerStays.Wait(TimeSpan.FromSeconds(3)), "WaitRemoveSpeaker did not end");
             string name;
             Assert.Equal(ResultCode.NO_NOT_IMPLEMENTED_DEVICE, device.GetFixMicrophone(out name));
             Assert.Equal("", name);
+
+            ControllerFixture.SetEndpoints("", "");
+            DeviceController.WaitRemoveMicrophone("Line In W");
+            DeviceController.WaitRemoveSpeaker("Line Out W");
             fixture.Unplug(recorder);
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using DSS.DeviceOperation;
 using olydvmgr;
 using Xunit;
@@ -45,24 +47,40 @@ namespace DSS.DeviceOperation.Tests
         }
 
         [Fact]
-        public void RestartListsTheConnectedRecorderAgainAndAnnouncesIt()
+        public void RestartListsTheConnectedRecordersAgainAndAnnouncesThem()
         {
             Recorder recorder = ControllerFixture.NewRecorder(RecorderKind.Odi, 4);
             Device before = fixture.Plug(recorder);
+            Recorder storageOnly = ControllerFixture.NewRecorder(RecorderKind.Odi, 1);
+            Device storageBefore = fixture.Plug(storageOnly);
+            Recorder changing = ControllerFixture.NewRecorder(RecorderKind.Odi, 4);
+            Device changingBefore = fixture.Plug(changing);
 
-            fixture.OnUi(() => fixture.Controller.RestartDeviceManager());
-            Device[] listed = fixture.ListedDevices();
-            Assert.Single(listed);
-            Assert.NotSame(before, listed[0]);
-            Assert.Equal(recorder.DeviceHandle, listed[0].GetDeviceHandle());
+            // A restart while a recorder is still changing its mode, with a storage-mode recorder listed.
+            Task restart = Task.Run(() => fixture.OnUi(() =>
+            {
+                Assert.Equal(ResultCode.SUCCESS, changingBefore.SetMode(SetModeKind.HIDAudio));
+                fixture.Controller.RestartDeviceManager();
+            }));
+            Assert.True(restart.Wait(ControllerFixture.Limit), "RestartDeviceManager did not end");
+            fixture.NoteAudioWaits();
+            // The changing recorder comes back in its new mode a moment later.
+            Thread.Sleep(1000);
+            Device[] listed = null;
+            ControllerFixture.WaitUntil(() => (listed = fixture.ListedDevices()).Length == 3, "three recorders listed");
+            Assert.Equal(new[] { recorder.DeviceHandle, storageOnly.DeviceHandle, changing.DeviceHandle }, listed.Select(d => d.GetDeviceHandle()).OrderBy(h => h));
+            Assert.Empty(listed.Intersect(new[] { before, storageBefore, changingBefore }));
+            Device listedAgain = listed.Single(d => d.GetDeviceHandle() == recorder.DeviceHandle);
 
             // The restarted controller announces the recorders it found at the next start.
             fixture.OnUi(() => fixture.Controller.StartDeviceNotify());
             DeviceController.DeviceConnectEventArgs announced = fixture.WaitForEvent(recorder.DeviceHandle, DeviceController.DeviceConnectEvent.EventAddConnection);
-            Assert.Same(listed[0], announced.targetDevice);
+            Assert.Same(listedAgain, announced.targetDevice);
             Assert.Equal(0u, announced.targetDeviceType);
 
             fixture.Unplug(recorder);
+            fixture.Unplug(storageOnly);
+            fixture.Unplug(changing);
         }
 
         /// <summary>The example is the library's start as a program uses it: run it to its end.</summary>
