@@ -308,8 +308,18 @@ namespace DSS.DeviceOperation
             }
             catch (Exception)
             {
-                // If the switch write or the restore throws after the mode was changed to App, the
-                // mode is left as App.
+                // If the switch write throws after the mode was changed to App, the mode is put
+                // back to Device.
+                if (currentMode == LEDControlMode.Device)
+                {
+                    try
+                    {
+                        audioControlInterface.LEDCtrlMode = (uint)LEDControlMode.Device;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
                 return ResultCode.UnknownError;
             }
             return ResultCode.Normal;

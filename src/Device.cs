@@ -1026,6 +1026,7 @@ namespace DSS.DeviceOperation
                 if (pointer != IntPtr.Zero)
                 {
                     spsInterface = (IOLDMStorageOperation)Marshal.GetObjectForIUnknown(pointer);
+                    Marshal.Release(pointer);
                 }
             }
 
@@ -1036,6 +1037,7 @@ namespace DSS.DeviceOperation
                 if (pointer != IntPtr.Zero)
                 {
                     settingInterface = (IOLDMDVRConfiguration3)Marshal.GetObjectForIUnknown(pointer);
+                    Marshal.Release(pointer);
                 }
             }
 
@@ -1049,12 +1051,15 @@ namespace DSS.DeviceOperation
                     // Odiの場合はインターフェイスが取れなければストレージが使用できない
                     settingInterface.QueryMinozaDeviceInfoEx(ref DeviceManagerID.IID_IOLDMMinozaDeviceInfo2, ref pointer);
                     // Without the device-info interface, no StorageDevice is created and
-                    // storageDevClass stays null. The earlier interfaces are left as they are.
+                    // storageDevClass stays null. The earlier interfaces are released.
                     if (pointer == IntPtr.Zero)
                     {
+                        Marshal.ReleaseComObject(spsInterface);
+                        Marshal.ReleaseComObject(settingInterface);
                         return;
                     }
                     deviceinfoInterface = (IOLDMOlympusDeviceInfo2)Marshal.GetObjectForIUnknown(pointer);
+                    Marshal.Release(pointer);
                 }
                 catch (Exception)
                 {
@@ -1108,6 +1113,7 @@ namespace DSS.DeviceOperation
                 return false;
             }
             coldmDVRConfiguration = (COLDMDVRConfiguration)Marshal.GetObjectForIUnknown(pointer);
+            Marshal.Release(pointer);
             if (coldmDVRConfiguration == null)
             {
                 return false;
@@ -1118,6 +1124,7 @@ namespace DSS.DeviceOperation
                 return false;
             }
             coldmOlyDevInfo = (COLDMMinozaDeviceInfo)Marshal.GetObjectForIUnknown(pointer);
+            Marshal.Release(pointer);
             try
             {
                 coldmOlyDevInfo.Flush();
@@ -1158,6 +1165,7 @@ namespace DSS.DeviceOperation
                 if (pointer != IntPtr.Zero)
                 {
                     hidInterface = (COLDMHIDOperation)Marshal.GetObjectForIUnknown(pointer);
+                    Marshal.Release(pointer);
                 }
             }
 
@@ -1172,6 +1180,7 @@ namespace DSS.DeviceOperation
                     if (pointer != IntPtr.Zero)
                     {
                         directrecInterface = (COLDMDirectrecConfigurationEx)Marshal.GetObjectForIUnknown(pointer);
+                        Marshal.Release(pointer);
                     }
                 }
 
@@ -1215,6 +1224,7 @@ namespace DSS.DeviceOperation
                 if (pointer != IntPtr.Zero)
                 {
                     audInterface = (COLDMAudioControl)Marshal.GetObjectForIUnknown(pointer);
+                    Marshal.Release(pointer);
                 }
             }
 
@@ -1278,6 +1288,7 @@ namespace DSS.DeviceOperation
                 return ResultCode.NOT_IMPLEMENTED;
             }
             controlIF = (IOLDMControl)Marshal.GetObjectForIUnknown(pointer);
+            Marshal.Release(pointer);
             return ResultCode.SUCCESS;
         }
 
@@ -2629,6 +2640,8 @@ namespace DSS.DeviceOperation
                     {
                         Marshal.ReleaseComObject(dmDeviceInterface);
                         dmDeviceInterface = null;
+                        // The hidden control is disposed on the thread that created it.
+                        invokeControl.BeginInvoke(new MethodInvoker(invokeControl.Dispose));
                     }
                     catch (Exception e)
                     {

@@ -307,23 +307,24 @@ namespace DSS.DeviceOperation
             {
                 return ResultCode.NULL_POINT;
             }
-            // A null current UserID is treated as an unusable interface and nothing is written.
-            if (this.directrecInterface.UserID == null)
-            {
-                return ResultCode.NULL_POINT;
-            }
+            string authorIDTrimmed;
             try
             {
+                // A null current UserID is treated as an unusable interface and nothing is written.
+                if (this.directrecInterface.UserID == null)
+                {
+                    return ResultCode.NULL_POINT;
+                }
                 this.directrecInterface.UserID = authorID;
+
+                // Read back after writing to confirm the device stored the value; only trailing
+                // white space is ignored when comparing.
+                authorIDTrimmed = this.directrecInterface.UserID;
             }
             catch (System.Exception)
             {
                 return ResultCode.EXCEPTION_ERROR;
             }
-
-            // Read back after writing to confirm the device stored the value; only trailing white
-            // space is ignored when comparing.
-            string authorIDTrimmed = this.directrecInterface.UserID;
             if (authorIDTrimmed != null)
             {
                 authorIDTrimmed = authorIDTrimmed.TrimEnd(null);
@@ -353,9 +354,12 @@ namespace DSS.DeviceOperation
                         }
                     });
                     // Waits up to 2 seconds for the UI-thread handler, then returns anyway; the
-                    // result of WaitOne is ignored. If this runs on the UI thread, the handler
-                    // only runs after this method returns, so the full wait elapses.
-                    iasr.AsyncWaitHandle.WaitOne(2000, false);
+                    // result of WaitOne is ignored. On the UI thread itself the handler only runs
+                    // after this method returns, so there is no wait.
+                    if (this.invokeControl.InvokeRequired)
+                    {
+                        iasr.AsyncWaitHandle.WaitOne(2000, false);
+                    }
                 }
                 catch (System.Exception) { }
             }
@@ -700,6 +704,8 @@ namespace DSS.DeviceOperation
                 // Runs even if Unadvise failed, so the COM reference is always released once.
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(this.directrecInterface);
                 this.directrecInterface = null;
+                // The hidden control is disposed on the thread that created it.
+                this.invokeControl.BeginInvoke(new System.Windows.Forms.MethodInvoker(this.invokeControl.Dispose));
             }
 
             // Reset once teardown is done; directrecInterface is null from here on, so later calls

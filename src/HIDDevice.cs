@@ -670,8 +670,6 @@ namespace DSS.DeviceOperation
                             LogError(CLASS_NAME, "Dispose", "Invokeに失敗" + Environment.NewLine + e.Message);
                         }
 
-                        // Cleared only on this path; on the same-thread path it stays true, but
-                        // posting still stops because isReleaseProcess is set.
                         this.buttonNotifyEnable = false;
                     }
                 }
@@ -680,6 +678,9 @@ namespace DSS.DeviceOperation
                     LogDebug(CLASS_NAME, "Dispose", "[001] DisposeHelper()を実行");
 
                     this.DisposeHelper();
+                    // ReleaseProcess resets isReleaseProcess, so an event already queued must not
+                    // be posted either.
+                    this.buttonNotifyEnable = false;
                 }
             }
 
@@ -725,6 +726,8 @@ namespace DSS.DeviceOperation
                     // Left unchanged if ReleaseComObject throws, so a later Dispose will try
                     // again.
                     this.hidInterface = null;
+                    // The hidden control is disposed on the thread that created it.
+                    this.invokeControl.BeginInvoke(new System.Windows.Forms.MethodInvoker(this.invokeControl.Dispose));
                 }
                 catch (System.Exception)
                 {

@@ -110,6 +110,7 @@ namespace DSS.DeviceOperation
             if (ret && (ptr != IntPtr.Zero))
             {
                 functionCustomizeInterface = (COLDMFunctionCustomizeInfo)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //--- CustomizeButtonInfo
@@ -118,6 +119,7 @@ namespace DSS.DeviceOperation
             if (ret && (ptr != IntPtr.Zero))
             {
                 buttonCustomizeInterrface = (COLDMCustomizeButtonInfo)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //--- FootPedalOperation
@@ -126,6 +128,7 @@ namespace DSS.DeviceOperation
             if (ret && (ptr != IntPtr.Zero))
             {
                 footPedalOperationInfo = (COLDMFootPedalOperation)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //--- OptionItemNameTable
@@ -134,6 +137,7 @@ namespace DSS.DeviceOperation
             if (ret && (ptr != IntPtr.Zero))
             {
                 optionItemNameTable = (COLDMOptionItemNameTable)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //--- GreetingMessageTable
@@ -142,6 +146,7 @@ namespace DSS.DeviceOperation
             if (ret && (ptr != IntPtr.Zero))
             {
                 greetingMessageTableInterface = (COLDMGreetingMessageTable)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //--- 全部Nullの場合はオブジェクトは生成しない.
@@ -220,7 +225,12 @@ namespace DSS.DeviceOperation
                                 }));
                     // Waits at most 2 seconds for the UI handler, so a busy UI thread cannot block
                     // the SDK thread for long. After the timeout the handler may still run later.
-                    result.AsyncWaitHandle.WaitOne(2000, false);
+                    // On the UI thread itself the handler can only run after this returns, so
+                    // there is no wait.
+                    if (invokeControl.InvokeRequired)
+                    {
+                        result.AsyncWaitHandle.WaitOne(2000, false);
+                    }
                 }
                 catch (Exception)
                 {
@@ -256,7 +266,10 @@ namespace DSS.DeviceOperation
                                         // ignore user exception.
                                     }
                                 }));
-                    result.AsyncWaitHandle.WaitOne(2000, false);
+                    if (invokeControl.InvokeRequired)
+                    {
+                        result.AsyncWaitHandle.WaitOne(2000, false);
+                    }
                 }
                 catch (Exception)
                 {
@@ -311,7 +324,10 @@ namespace DSS.DeviceOperation
                                         // ignore user exception.
                                     }
                                 }));
-                    result.AsyncWaitHandle.WaitOne(2000, false);
+                    if (invokeControl.InvokeRequired)
+                    {
+                        result.AsyncWaitHandle.WaitOne(2000, false);
+                    }
                 }
                 catch (Exception)
                 {
@@ -347,7 +363,10 @@ namespace DSS.DeviceOperation
                                             // ignore user exception.
                                         }
                                     }));
-                        result.AsyncWaitHandle.WaitOne(2000, false);
+                        if (invokeControl.InvokeRequired)
+                        {
+                            result.AsyncWaitHandle.WaitOne(2000, false);
+                        }
                     }
                     catch (Exception)
                     {
@@ -404,6 +423,9 @@ namespace DSS.DeviceOperation
                     LogError(CLASS_NAME, "Dispose", "[004] olympusDeviceInterface FALE\r\n" + ex.Message);
                 }
             }
+
+            // The hidden control is disposed on the thread that created it.
+            invokeControl.BeginInvoke(new MethodInvoker(invokeControl.Dispose));
 
             LogDebug(CLASS_NAME, "Dispose", "[999] End");
         }

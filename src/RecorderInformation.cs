@@ -81,42 +81,49 @@ namespace DSS.DeviceOperation
             if (nRet == true && p != (IntPtr)0)
             {
                 this.recorderCoreInfoInterface = (IOLDMRecorderCoreInfo2)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
 
             nRet = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMDisplaySupportInfo, out p);
             if (nRet == true && p != (IntPtr)0)
             {
                 this.displaySupportInfoInterface = (IOLDMDisplaySupportInfo)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
 
             nRet = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMPlaybackSupportInfo, out p);
             if (nRet == true && p != (IntPtr)0)
             {
                 this.playbackSupportInfoInterface = (IOLDMPlaybackSupportInfo)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
 
             nRet = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMRecordSupportInfo, out p);
             if (nRet == true && p != (IntPtr)0)
             {
                 this.recordSupportInfoInterface = (IOLDMRecordSupportInfo)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
 
             nRet = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMRecordVoiceGuidance, out p);
             if (nRet == true && p != (IntPtr)0)
             {
                 this.recordVoiceGuidanceInterface = (IOLDMRecordVoiceGuidance)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
 
             nRet = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMRecordIconData, out p);
             if (nRet == true && p != (IntPtr)0)
             {
                 this.recordIconDataInterface = (IOLDMRecordIconData)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
 
             nRet = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMRecorderFolderStructure, out p);
             if (nRet == true && p != (IntPtr)0)
             {
                 this.recorderFolderStructureInterface = (IOLDMRecorderFolderStructure)Marshal.GetObjectForIUnknown(p);
+                Marshal.Release(p);
             }
         }
 

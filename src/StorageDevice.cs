@@ -270,8 +270,11 @@ namespace DSS.DeviceOperation
                                 // 相手がやらかしてたら無視する
                             }
                         });
-                        // 2秒は待つ。
-                        iResult.AsyncWaitHandle.WaitOne(2000,false);
+                        // 2秒は待つ。(UIスレッド上ではハンドラは戻った後にしか動かないので待たない)
+                        if (invokeControl.InvokeRequired)
+                        {
+                            iResult.AsyncWaitHandle.WaitOne(2000,false);
+                        }
                     }catch(Exception){
                         // デリゲートがなかったら無視する
                     }
@@ -621,21 +624,21 @@ namespace DSS.DeviceOperation
 				return ResultCode.DVDM_ERROR_INVALID_ARGUMENT;
 			}
 
-			// 長さチェック(すでに\0無しの長さで考えられている最大設定値で検査）
+			// 長さチェック(最大設定値はヌルターミネータを含むので、それ未満であること）
 			if( odiDev != null)
 			{
 				if(odiDev.systemInfo != null && odiDev.systemInfo.system3Info != null)
 				{
-					if( traceName.Length > ODI_V3_FOLDER_NAME_LEN){
+					if( traceName.Length >= ODI_V3_FOLDER_NAME_LEN){
 						return ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH;
 					}
 				}else{
-					if( traceName.Length > ODI_FOLDER_NAME_LEN){
+					if( traceName.Length >= ODI_FOLDER_NAME_LEN){
 						return ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH;
 					}
 				}
 			}else{
-				if( traceName.Length > DVR_FOLDER_NAME_LEN){
+				if( traceName.Length >= DVR_FOLDER_NAME_LEN){
 					return ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH;
 				}
 			}
@@ -1107,6 +1110,8 @@ namespace DSS.DeviceOperation
 					this.odiDevClass.Dispose();
 					this.odiDevClass = null;
 				}
+				// The hidden control is disposed on the thread that created it.
+				invokeControl.BeginInvoke(new MethodInvoker(invokeControl.Dispose));
 			} //lock(lockDispose2)
 			LogDebug(CLASS_NAME, "DisposeHelper", "[999] End");
 		}

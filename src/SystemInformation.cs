@@ -54,6 +54,7 @@ namespace DSS.DeviceOperation
             if (ptr != IntPtr.Zero)
             {
                 IOLDMBasicGeneralSetting2 basicGeneral = (IOLDMBasicGeneralSetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
                 system3InfoClass = new SystemInformationSinceVer3(olympusInfo, basicGeneral, recorderInfo);
                 system3InfoClass.AuthorIDChangeNotify += new SystemInformationSinceVer3.DelegateAuthorIDChangeNotify(OnChangeAuthorID);
                 system3InfoClass.ActiveMediaChangeNotify += new SystemInformationSinceVer3.DelegateChangeActiveMedia(OnChangeActiveMedia);
@@ -64,6 +65,7 @@ namespace DSS.DeviceOperation
             if (ptr != IntPtr.Zero)
             {
                 classicSystemInfoClass = new ClassicSystemInformation((IOLDMGeneralMenuInfo)Marshal.GetObjectForIUnknown(ptr));
+                Marshal.Release(ptr);
             }
         }
 

@@ -69,6 +69,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 basicPlaybackSettingInterface = (olydvmgr.IOLDMBasicPlaybackSetting4)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
                 successBasicPlaybackVersion = 4;
             }
 
@@ -77,6 +78,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 basicRecordingSettingInterface = (olydvmgr.IOLDMBasicRecordingSetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //BasicDisplaySetting
@@ -84,6 +86,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 basicDisplaySettingInterface = (olydvmgr.IOLDMBasicDisplaySetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //AdvancedGeneralSetting
@@ -91,6 +94,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 advancedGeneralSettingInterface = (olydvmgr.IOLDMAdvancedGeneralSetting3)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //AdvancedDisplaySetting
@@ -98,6 +102,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 advancedDisplaySettingInterface = (olydvmgr.IOLDMAdvancedDisplaySetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //SecuritySetting
@@ -105,6 +110,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 securitySettingIngerface = (olydvmgr.IOLDMSecuritySetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //DictationSetting
@@ -112,6 +118,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 dictationSettingInterface = (olydvmgr.IOLDMDictationSetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //Worktype List
@@ -119,6 +126,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 worktypeListInterface = (olydvmgr.IOLDMWorktypeList2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //AuthorProfile List
@@ -126,6 +134,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 authorProfileListInterface = (olydvmgr.IOLDMAuthorProfileList2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //FolderProperty List
@@ -133,6 +142,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 folderPropertyListInterface = (olydvmgr.IOLDMFolderPropertyList2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //FunctionButton Setting
@@ -140,6 +150,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 functionButtonSettingInterface = (olydvmgr.IOLDMFunctionButtonSetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             //FootPedal Setting
@@ -147,6 +158,7 @@ namespace DSS.DeviceOperation
             if (result && ptr != new IntPtr())
             {
                 footPedalSettingInterface = (olydvmgr.IOLDMFootPedalSetting2)Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
         }
 
@@ -362,9 +374,8 @@ namespace DSS.DeviceOperation
             // rest. The aggregate result is reported only after the commit step.
             bool result = SetBasicGeneralSettingData(basicGeneral);
 
-            // HardWrite commits with Set() and returns EC_OK even if some fields failed. It also
-            // sends no change notifications. The MemoryOnly path flushes and reports field
-            // failures as EC_ERROR_FLUSH_FAILED.
+            // HardWrite commits with Set() and sends no change notifications. The MemoryOnly path
+            // flushes. Both report field failures as EC_ERROR_FLUSH_FAILED.
             if (option == UpdateOption.HardWrite)
             {
                 if (olympusInterface == null)
@@ -381,7 +392,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -701,7 +712,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -1039,7 +1050,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -1245,7 +1256,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -1538,7 +1549,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -2072,7 +2083,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -2359,7 +2370,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -2599,7 +2610,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -2935,7 +2946,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -3375,7 +3386,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -3769,7 +3780,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -3852,10 +3863,10 @@ namespace DSS.DeviceOperation
                 for (i = 0; i < numOfEntry && i < folderPropertyInfo.folderNameList.Length; ++i)
                 {
                     string trimedFolderName = folderPropertyInfo.folderNameList[i].Trim();
-                    // The name is checked after trimming and must be non-empty and at most 16
-                    // characters long. The untrimmed string is what gets written. A name that
-                    // fails the check leaves that entry unchanged and marks failure.
-                    if (trimedFolderName == "" || trimedFolderName.Length > 16)
+                    // The name must be non-empty after trimming, and the string that is written
+                    // at most 16 characters long. A name that fails the check leaves that entry
+                    // unchanged and marks failure.
+                    if (trimedFolderName == "" || folderPropertyInfo.folderNameList[i].Length > 16)
                     {
                         bRet = true;
                         continue;
@@ -3903,10 +3914,9 @@ namespace DSS.DeviceOperation
                 bRet = true;
             }
 
-            // encryptionPasswardList is dereferenced without a null check, and
-            // GetFolderPropertyList always returns it as null. A result read by that method cannot
-            // be passed back unchanged. The exception here is not caught.
-            if (folderPropertyInfo.encryptionPasswardList.Length > numOfEntry)
+            // GetFolderPropertyList returns encryptionPasswardList as null: without a list only the
+            // flags are written and the passwords are left as they are.
+            if ((folderPropertyInfo.encryptionPasswardList != null) && (folderPropertyInfo.encryptionPasswardList.Length > numOfEntry))
             {
                 bRet = true;
             }
@@ -3922,14 +3932,17 @@ namespace DSS.DeviceOperation
                     {
                         if (folderPropertyListInterface.get_EncryptionFlg(i) == 0)
                         {
-                            byte[] byteStr = Encoding.Default.GetBytes(folderPropertyInfo.encryptionPasswardList[i]);
-                            if (byteStr.Length > FOLDER_PROPERTY_ENCRYPTION_PASSWARD_MAX_LEN)
+                            if (folderPropertyInfo.encryptionPasswardList != null)
                             {
-                                bRet = true;
-                            }
-                            else
-                            {
-                                folderPropertyListInterface.set_EncryptionPassward(i, folderPropertyInfo.encryptionPasswardList[i]);
+                                byte[] byteStr = Encoding.Default.GetBytes(folderPropertyInfo.encryptionPasswardList[i]);
+                                if (byteStr.Length > FOLDER_PROPERTY_ENCRYPTION_PASSWARD_MAX_LEN)
+                                {
+                                    bRet = true;
+                                }
+                                else
+                                {
+                                    folderPropertyListInterface.set_EncryptionPassward(i, folderPropertyInfo.encryptionPasswardList[i]);
+                                }
                             }
                             folderPropertyListInterface.set_EncryptionFlg(i, (byte)folderPropertyInfo.encryptionflgList[i]);
                         }
@@ -3937,14 +3950,17 @@ namespace DSS.DeviceOperation
                         {
                             folderPropertyListInterface.set_EncryptionFlg(i, (byte)folderPropertyInfo.encryptionflgList[i]);
 
-                            byte[] byteStr = Encoding.Default.GetBytes(folderPropertyInfo.encryptionPasswardList[i]);
-                            if (byteStr.Length > FOLDER_PROPERTY_ENCRYPTION_PASSWARD_MAX_LEN)
+                            if (folderPropertyInfo.encryptionPasswardList != null)
                             {
-                                bRet = true;
-                            }
-                            else
-                            {
-                                folderPropertyListInterface.set_EncryptionPassward(i, folderPropertyInfo.encryptionPasswardList[i]);
+                                byte[] byteStr = Encoding.Default.GetBytes(folderPropertyInfo.encryptionPasswardList[i]);
+                                if (byteStr.Length > FOLDER_PROPERTY_ENCRYPTION_PASSWARD_MAX_LEN)
+                                {
+                                    bRet = true;
+                                }
+                                else
+                                {
+                                    folderPropertyListInterface.set_EncryptionPassward(i, folderPropertyInfo.encryptionPasswardList[i]);
+                                }
                             }
 
                         }
@@ -3953,14 +3969,17 @@ namespace DSS.DeviceOperation
                     {
                         folderPropertyListInterface.set_EncryptionFlg(i, (byte)folderPropertyInfo.encryptionflgList[i]);
 
-                        byte[] byteStr = Encoding.Default.GetBytes(folderPropertyInfo.encryptionPasswardList[i]);
-                        if (byteStr.Length > FOLDER_PROPERTY_ENCRYPTION_PASSWARD_MAX_LEN)
+                        if (folderPropertyInfo.encryptionPasswardList != null)
                         {
-                            bRet = true;
-                        }
-                        else
-                        {
-                            folderPropertyListInterface.set_EncryptionPassward(i, folderPropertyInfo.encryptionPasswardList[i]);
+                            byte[] byteStr = Encoding.Default.GetBytes(folderPropertyInfo.encryptionPasswardList[i]);
+                            if (byteStr.Length > FOLDER_PROPERTY_ENCRYPTION_PASSWARD_MAX_LEN)
+                            {
+                                bRet = true;
+                            }
+                            else
+                            {
+                                folderPropertyListInterface.set_EncryptionPassward(i, folderPropertyInfo.encryptionPasswardList[i]);
+                            }
                         }
                     }
                 }
@@ -4172,7 +4191,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {
@@ -4611,7 +4630,7 @@ namespace DSS.DeviceOperation
                     return ResultCode.EC_ERROR_FLUSH_FAILED;
                 }
 
-                return ResultCode.EC_OK;
+                return result ? ResultCode.EC_OK : ResultCode.EC_ERROR_FLUSH_FAILED;
             }
             else
             {

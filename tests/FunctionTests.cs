@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -59,7 +60,10 @@ namespace DSS.DeviceOperation.Tests
             AuthorIDChangeEventArgs changed = Await<AuthorIDChangeEventArgs>(handOver =>
             {
                 device.AuthorIDChangeNotify += (sender, e) => handOver(e);
-                Assert.Equal(ResultCode.SUCCESS, device.SetAuthorID("NEWID7"));
+                // Set on the UI thread, as a program does: it does not wait for its own handlers.
+                Stopwatch watch = Stopwatch.StartNew();
+                Assert.Equal(ResultCode.SUCCESS, fixture.OnUi(() => device.SetAuthorID("NEWID7")));
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(1.5), "SetAuthorID took " + watch.Elapsed);
             });
             string authorID;
             device.GetAuthorID(out authorID);
@@ -157,7 +161,9 @@ namespace DSS.DeviceOperation.Tests
             AuthorIDChangeEventArgs reset = Await<AuthorIDChangeEventArgs>(handOver =>
             {
                 device.AuthorIDChangeNotify += (sender, e) => handOver(e);
-                Assert.Equal(ResultCode.RESULT_CODE_OK, device.storageDev.odiDev.ResetAll());
+                Stopwatch watch = Stopwatch.StartNew();
+                Assert.Equal(ResultCode.RESULT_CODE_OK, fixture.OnUi(() => device.storageDev.odiDev.ResetAll()));
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(1.5), "ResetAll took " + watch.Elapsed);
             });
             Assert.Equal(pluggedAuthorID, reset.authorID);
             string authorID;

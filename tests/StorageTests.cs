@@ -49,7 +49,9 @@ namespace DSS.DeviceOperation.Tests
             Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.GetFolderName((DeviceVoiceFolderNo)3, out name));
             Assert.Equal("MEETINGS", name);
             Assert.Equal(ResultCode.DVDM_ERROR_INVALID_ARGUMENT, storage.GetFolderName((DeviceVoiceFolderNo)8, out name));
-            Assert.Equal(ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH, storage.SetFolderName((DeviceVoiceFolderNo)3, new string('X', 17)));
+            // A version-3 recorder holds 15 characters and the terminator.
+            Assert.Equal(ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH, storage.SetFolderName((DeviceVoiceFolderNo)3, new string('X', 16)));
+            Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.SetFolderName((DeviceVoiceFolderNo)3, new string('Y', 15)));
 
             uint job;
             Assert.Equal(ResultCode.DVDM_ERROR_SUCCEED, storage.SetJobNumber(42));
@@ -141,6 +143,13 @@ namespace DSS.DeviceOperation.Tests
             advanced.splashMessageStr = new string('X', advanced.splashMessageSize + 1);
             Assert.False(settings.SetAdvancedGeneralSettingKeepData(advanced));
             Assert.Equal("KEEP ME", kept.splashMessageStr);
+
+            // What is read can be written back with a change; the passwords, never read, stay.
+            FolderPropertyList folders;
+            Assert.Equal(ResultCode.EC_OK, settings.GetFolderPropertyList(out folders));
+            folders.folderNameList[1] = "CLINIC";
+            Assert.Equal(ResultCode.EC_OK, settings.SetFolderPropertyList(folders));
+            Assert.Equal("CLINIC", recorder.FolderPropertyList.get_FolderName(1));
             fixture.Unplug(recorder);
         }
 
