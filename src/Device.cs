@@ -41,7 +41,7 @@ namespace DSS.DeviceOperation
         {
             public uint                   deviceHandle = 0;					///< デバイスハンドル
             public string                 serialNumber = "";					///< シリアル番号
-            public uint                   mailVersion = 0;					///< メイン番号
+            public uint                   mainVersion = 0;					///< メイン番号
             public uint                   subVersion = 0;						///< サブ番号
             public uint                   venderID = 0;						///< ベンダID
             public uint                   productID = 0;						///< プロダクトID
@@ -857,7 +857,7 @@ namespace DSS.DeviceOperation
             keepData.supportMode = dmDeviceInterface.SupportMode;				// サポートモード
             keepData.deviceType = (DeviceTypeKind)dmDeviceInterface.DeviceType;	// ディバイスタイプ
             keepData.serialNumber = dmDeviceInterface.SerialNumber;			// デバイスシリアル
-            keepData.mailVersion = dmDeviceInterface.Version;					// バージョン
+            keepData.mainVersion = dmDeviceInterface.Version;					// バージョン
             keepData.subVersion = dmDeviceInterface.VersionSub;					// サブバージョン
 
             // SDKのモード値からデバイスモードと切替可能モードを設定する
@@ -2354,12 +2354,12 @@ namespace DSS.DeviceOperation
             // cultures that use a comma.
             string sDecimalSeparator = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
 
-            // mailVersion packs the major number in the high 16 bits and a two-digit minor in the
+            // mainVersion packs the major number in the high 16 bits and a two-digit minor in the
             // low 16 bits. For example, 0x00010023 gives major 1 and low value 35, split into 3
             // and 5, giving "1.35". A low value of 123 splits into 12 and 3, giving "1.123", which
             // is formatted as "1.12".
-            intVersion = (this.keepData.mailVersion & 0xFFFF0000) >> 16;
-            intVersionSub = this.keepData.mailVersion & 0x0000FFFF;
+            intVersion = (this.keepData.mainVersion & 0xFFFF0000) >> 16;
+            intVersionSub = this.keepData.mainVersion & 0x0000FFFF;
             intVerFst = intVersionSub / 10;
             intVerRest = intVersionSub % 10;
             strVersion = String.Format("{0}{1}{2}{3}", intVersion, sDecimalSeparator, intVerFst, intVerRest);
