@@ -2753,12 +2753,12 @@ namespace DSS.DeviceOperation
 
         private void LogInfo(string className, string funcName, string message)
         {
-            IDssLog debugFlieLog = LogManager.GetFileLogger(ComponentType.DEVICE_MANAGER_DLL);
+            IDssLog debugFileLog = LogManager.GetFileLogger(ComponentType.DEVICE_MANAGER_DLL);
             IDssLog normalFileLog = LogManager.GetFileLogger(ComponentType.NORMAL);
             // Logging failures are swallowed so logging can never break device handling.
             try
             {
-                debugFlieLog.Info(className, funcName, message);
+                debugFileLog.Info(className, funcName, message);
                 normalFileLog.Info(className, funcName, message);
             }
             catch (Exception)
@@ -2767,11 +2767,11 @@ namespace DSS.DeviceOperation
 
         private void LogError(string className, string funcName, string message)
         {
-            IDssLog debugFlieLog = LogManager.GetFileLogger(ComponentType.DEVICE_MANAGER_DLL);
+            IDssLog debugFileLog = LogManager.GetFileLogger(ComponentType.DEVICE_MANAGER_DLL);
             IDssLog normalFileLog = LogManager.GetFileLogger(ComponentType.NORMAL);
             try
             {
-                debugFlieLog.Error(className, funcName, message);
+                debugFileLog.Error(className, funcName, message);
                 normalFileLog.Error(className, funcName, message);
             }
             catch (Exception)
@@ -2780,11 +2780,11 @@ namespace DSS.DeviceOperation
 
         private void LogDebug(string className, string funcName, string message)
         {
-            IDssLog debugFlieLog = LogManager.GetFileLogger(ComponentType.DEVICE_MANAGER_DLL);
+            IDssLog debugFileLog = LogManager.GetFileLogger(ComponentType.DEVICE_MANAGER_DLL);
             IDssLog normalFileLog = LogManager.GetFileLogger(ComponentType.NORMAL);
             try
             {
-                debugFlieLog.Debug(className, funcName, message);
+                debugFileLog.Debug(className, funcName, message);
                 normalFileLog.Debug(className, funcName, message);
             }
             catch (Exception)
