@@ -953,12 +953,12 @@ namespace DSS.DeviceOperation
             uint supportVersion = 0x07;
 
             //ChangeToHIDAndStorage対応機種
-            if (((uint)keepData.supportMode & (uint)SupportMode.ChangeToHIDAndStorage) > 0)
+            if ((keepData.supportMode & (uint)SupportMode.ChangeToHIDAndStorage) > 0)
             {
                 keepData.supportChangeMode = (uint)(SupportModeChange.ModeStorage | SupportModeChange.ModeFull);
             }
             //ChangeToStorage，ChangeToHID対応機種
-            else if (((uint)keepData.supportMode & supportVersion) == supportVersion)
+            else if ((keepData.supportMode & supportVersion) == supportVersion)
             {
                 keepData.supportChangeMode = (uint)SupportModeChange.ModeStorageHIDAudio;
             }
@@ -997,12 +997,12 @@ namespace DSS.DeviceOperation
             if (recCoreCheck == false)
             {
                 // HIDの場合
-                if ((((uint)keepData.deviceMode & (uint)DeviceModeKind.Hid) == (uint)DeviceModeKind.Hid) && (hidDev != null))
+                if (((keepData.deviceMode & (uint)DeviceModeKind.Hid) == (uint)DeviceModeKind.Hid) && (hidDev != null))
                 {
                     keepData.productID2 = keepData.productID;
                 }
                 // Storageの場合
-                else if ((((uint)keepData.deviceMode & (uint)DeviceModeKind.Storage) == (uint)DeviceModeKind.Storage) && (storageDev != null))
+                else if (((keepData.deviceMode & (uint)DeviceModeKind.Storage) == (uint)DeviceModeKind.Storage) && (storageDev != null))
                 {
                     keepData.productID1 = keepData.productID;
                 }
@@ -2462,12 +2462,12 @@ namespace DSS.DeviceOperation
 		    uint eventDevType = 0;
 
 		    // ストレージ情報判定
-		    if (((uint)this.keepData.deviceMode & (uint)DeviceModeKind.Storage) > 0)
+		    if ((this.keepData.deviceMode & (uint)DeviceModeKind.Storage) > 0)
 		    {
 			    eventDevType += (uint)DeviceTypeForEvent.Storage;
 		    }
             // HIDかどうか
-		    if (((uint)this.keepData.deviceMode & (uint)DeviceModeKind.Hid) > 0)
+		    if ((this.keepData.deviceMode & (uint)DeviceModeKind.Hid) > 0)
 		    {
                 eventDevType += (uint)DeviceTypeForEvent.Hid;
             }
