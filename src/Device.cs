@@ -1567,9 +1567,7 @@ namespace DSS.DeviceOperation
                 return ResultCode.NO_DEVICE_OBJECT;
             }
 
-            ResultCode ret = this.hidDev.SetButtonNotifyKind(customizeButton);
-
-            return ret;
+            return this.hidDev.SetButtonNotifyKind(customizeButton);
         }
 
 
