@@ -1108,18 +1108,18 @@ namespace DSS.DeviceOperation
             }
             // These are names that some device already owns. They are subtracted from every
             // category below.
-            string[] matcingMic = matchingMicList.ToArray();
+            string[] matchingMic = matchingMicList.ToArray();
 
 
             List<string> directrecMicStringList = null;
-            GetSpecityMic(minozaDirectrecMic, out directrecMicStringList);
-            RemoveSpecifyMic(directrecMicStringList, matcingMic);
+            GetSpecifyMic(minozaDirectrecMic, out directrecMicStringList);
+            RemoveSpecifyMic(directrecMicStringList, matchingMic);
             List<string> dvrMicStringList = null;
-            GetSpecityMic(minozaDVRMic, out dvrMicStringList);
-            RemoveSpecifyMic(dvrMicStringList, matcingMic);
+            GetSpecifyMic(minozaDVRMic, out dvrMicStringList);
+            RemoveSpecifyMic(dvrMicStringList, matchingMic);
             List<string> usbMicStringList = null;
-            GetSpecityMic(usbAudioDevice, out usbMicStringList);
-            RemoveSpecifyMic(usbMicStringList, matcingMic);
+            GetSpecifyMic(usbAudioDevice, out usbMicStringList);
+            RemoveSpecifyMic(usbMicStringList, matchingMic);
 
             directrecMicList = directrecMicStringList.ToArray();
             dvrMicList = dvrMicStringList.ToArray();
@@ -1129,7 +1129,7 @@ namespace DSS.DeviceOperation
         /// <summary>
         /// マイクリスト取得(制限あり)
         /// </summary>
-        private void GetSpecityMic(string matchString, out List<string> micList)
+        private void GetSpecifyMic(string matchString, out List<string> micList)
         {
             micList = new List<string>();
             for (int counter = 0; counter < audioMicDeviceList.Count; counter++)
@@ -1688,19 +1688,19 @@ namespace DSS.DeviceOperation
                     }
                 }
             }
-            string[] matcingSpeaker = matchingSpeakerList.ToArray();
+            string[] matchingSpeaker = matchingSpeakerList.ToArray();
 
 
             List<string> directrecMicStringList = null;
-            GetSpecitySpeaker(minozaDirectrecSpeaker, out directrecMicStringList);
+            GetSpecifySpeaker(minozaDirectrecSpeaker, out directrecMicStringList);
             // The mic helper is reused: it filters any string list by exact name.
-            RemoveSpecifyMic(directrecMicStringList, matcingSpeaker);
+            RemoveSpecifyMic(directrecMicStringList, matchingSpeaker);
             List<string> dvrMicStringList = null;
-            GetSpecitySpeaker(minozaDVRSpeaker, out dvrMicStringList);
-            RemoveSpecifyMic(dvrMicStringList, matcingSpeaker);
+            GetSpecifySpeaker(minozaDVRSpeaker, out dvrMicStringList);
+            RemoveSpecifyMic(dvrMicStringList, matchingSpeaker);
             List<string> usbMicStringList = null;
-            GetSpecitySpeaker(usbAudioDevice, out usbMicStringList);
-            RemoveSpecifyMic(usbMicStringList, matcingSpeaker);
+            GetSpecifySpeaker(usbAudioDevice, out usbMicStringList);
+            RemoveSpecifyMic(usbMicStringList, matchingSpeaker);
 
             directrecSpeakerList = directrecMicStringList.ToArray();
             dvrSpeakerList = dvrMicStringList.ToArray();
@@ -1710,7 +1710,7 @@ namespace DSS.DeviceOperation
         /// <summary>
         /// スピーカーリスト取得(制限あり)
         /// </summary>
-        private void GetSpecitySpeaker(string matchString, out List<string> speakerList)
+        private void GetSpecifySpeaker(string matchString, out List<string> speakerList)
         {
             speakerList = new List<string>();
             for (int counter = 0; counter < audioSpeakerDeviceList.Count; counter++)
