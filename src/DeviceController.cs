@@ -1691,20 +1691,20 @@ namespace DSS.DeviceOperation
             string[] matchingSpeaker = matchingSpeakerList.ToArray();
 
 
-            List<string> directrecMicStringList = null;
-            GetSpecifySpeaker(minozaDirectrecSpeaker, out directrecMicStringList);
+            List<string> directrecSpeakerStringList = null;
+            GetSpecifySpeaker(minozaDirectrecSpeaker, out directrecSpeakerStringList);
             // The mic helper is reused: it filters any string list by exact name.
-            RemoveSpecifyMic(directrecMicStringList, matchingSpeaker);
-            List<string> dvrMicStringList = null;
-            GetSpecifySpeaker(minozaDVRSpeaker, out dvrMicStringList);
-            RemoveSpecifyMic(dvrMicStringList, matchingSpeaker);
-            List<string> usbMicStringList = null;
-            GetSpecifySpeaker(usbAudioDevice, out usbMicStringList);
-            RemoveSpecifyMic(usbMicStringList, matchingSpeaker);
+            RemoveSpecifyMic(directrecSpeakerStringList, matchingSpeaker);
+            List<string> dvrSpeakerStringList = null;
+            GetSpecifySpeaker(minozaDVRSpeaker, out dvrSpeakerStringList);
+            RemoveSpecifyMic(dvrSpeakerStringList, matchingSpeaker);
+            List<string> usbSpeakerStringList = null;
+            GetSpecifySpeaker(usbAudioDevice, out usbSpeakerStringList);
+            RemoveSpecifyMic(usbSpeakerStringList, matchingSpeaker);
 
-            directrecSpeakerList = directrecMicStringList.ToArray();
-            dvrSpeakerList = dvrMicStringList.ToArray();
-            usbSpeakerList = usbMicStringList.ToArray();
+            directrecSpeakerList = directrecSpeakerStringList.ToArray();
+            dvrSpeakerList = dvrSpeakerStringList.ToArray();
+            usbSpeakerList = usbSpeakerStringList.ToArray();
 
         }
         /// <summary>
@@ -1729,47 +1729,47 @@ namespace DSS.DeviceOperation
         /// </summary>
         private void MatchSpeakerAndOneDeviceOfKind(string[] directrecSpeakerList, string[] dvrSpeakerList, string[] usbSpeakerList, Device directrecDevice, Device dvrDevice)
         {
-            bool matchDirectRecMic = false;
-            bool matchDVRMic = false;
+            bool matchDirectRecSpeaker = false;
+            bool matchDVRSpeaker = false;
             // Unlike the mic path, the first candidate is taken even when several speakers remain.
             if (directrecDevice != null)
             {
                 if (directrecSpeakerList.Length > 0)
                 {
                     directrecDevice.SetSpeaker(directrecSpeakerList[0]);
-                    matchDirectRecMic = true;
+                    matchDirectRecSpeaker = true;
                     ResetSpeakerMatchCondition(directrecSpeakerList[0], directrecDevice);
                 }
             }
             else
             {
-                matchDirectRecMic = true;
+                matchDirectRecSpeaker = true;
             }
             if (dvrDevice != null)
             {
                 if (dvrSpeakerList.Length > 0)
                 {
                     dvrDevice.SetSpeaker(dvrSpeakerList[0]);
-                    matchDVRMic = true;
+                    matchDVRSpeaker = true;
                     ResetSpeakerMatchCondition(dvrSpeakerList[0], dvrDevice);
                 }
             }
             else
             {
-                matchDVRMic = true;
+                matchDVRSpeaker = true;
             }
             if (usbSpeakerList.Length == 1)
             {
-                if ((matchDirectRecMic == false) && (matchDVRMic == true))
+                if ((matchDirectRecSpeaker == false) && (matchDVRSpeaker == true))
                 {
                     directrecDevice.SetSpeaker(usbSpeakerList[0]);
-                    matchDirectRecMic = true;
+                    matchDirectRecSpeaker = true;
                     ResetSpeakerMatchCondition(usbSpeakerList[0], directrecDevice);
                 }
-                else if ((matchDirectRecMic == true) && (matchDVRMic == false))
+                else if ((matchDirectRecSpeaker == true) && (matchDVRSpeaker == false))
                 {
                     dvrDevice.SetSpeaker(usbSpeakerList[0]);
-                    matchDVRMic = true;
+                    matchDVRSpeaker = true;
                     ResetSpeakerMatchCondition(usbSpeakerList[0], dvrDevice);
                 }
             }
