@@ -678,18 +678,18 @@ namespace DSS.DeviceOperation
         /// <summary>
         /// リストから除外リストに含まれる文字列のデバイスを取り除く
         /// </summary>
-        private void RemoveSpecifyMic(List<string> speakerList, string[] specifyDevice)
+        private void RemoveSpecifyMic(List<string> nameList, string[] specifyDevice)
         {
             // i-- after RemoveAt makes the next pass re-check the item that shifted into slot i.
-            for (int i = 0; i < speakerList.Count; i++)
+            for (int i = 0; i < nameList.Count; i++)
             {
                 for (int j = 0; j < specifyDevice.Length; j++)
                 {
                     // An exact, case-sensitive match. Names are not normalised as they are in
                     // GetMicDeviceKind.
-                    if (string.Compare(speakerList[i], specifyDevice[j], false) == 0)
+                    if (string.Compare(nameList[i], specifyDevice[j], false) == 0)
                     {
-                        speakerList.RemoveAt(i);
+                        nameList.RemoveAt(i);
                         i--;
                         break;
                     }
@@ -2122,7 +2122,7 @@ namespace DSS.DeviceOperation
                 System.Threading.Thread.Sleep(10);
             }
         }
-        private void RemoveAtDeviceFromList(int count)
+        private void RemoveAtDeviceFromList(int index)
         {
             while (true)
             {
@@ -2130,11 +2130,11 @@ namespace DSS.DeviceOperation
                 {
                     // The index is checked again on each pass because other threads may shrink the
                     // list between tries.
-                    if ((count >= 0) && (count < connectDeviceList.Count) &&
-                        (connectDeviceList[count] != null) &&
-                        (connectDeviceList[count].CanRemove() == true))
+                    if ((index >= 0) && (index < connectDeviceList.Count) &&
+                        (connectDeviceList[index] != null) &&
+                        (connectDeviceList[index].CanRemove() == true))
                     {
-                        connectDeviceList.RemoveAt(count);
+                        connectDeviceList.RemoveAt(index);
                         break;
                     }
                 }
@@ -2326,9 +2326,9 @@ namespace DSS.DeviceOperation
         #region デリゲート
         #region Private Delegate
 
-        private void OnChangeDeviceSetting(object obj)
+        private void OnChangeDeviceSetting(object deviceChangeInfo)
         {
-            DeviceSettingChangeInformation deviceEvent = (DeviceSettingChangeInformation)obj;
+            DeviceSettingChangeInformation deviceEvent = (DeviceSettingChangeInformation)deviceChangeInfo;
             if (invokeControl != null)
             {
                 try
