@@ -26,7 +26,7 @@ namespace DSS.DeviceOperation
         private olydvmgr.IOLDMBasicDisplaySetting2 basicDisplaySettingInterface;
         private olydvmgr.IOLDMAdvancedGeneralSetting3 advancedGeneralSettingInterface;
         private olydvmgr.IOLDMAdvancedDisplaySetting2 advancedDisplaySettingInterface;
-        private olydvmgr.IOLDMSecuritySetting2 securitySettingIngerface;
+        private olydvmgr.IOLDMSecuritySetting2 securitySettingInterface;
         private olydvmgr.IOLDMDictationSetting2 dictationSettingInterface;
         private olydvmgr.IOLDMWorktypeList2 worktypeListInterface;
         private olydvmgr.IOLDMAuthorProfileList2 authorProfileListInterface;
@@ -109,7 +109,7 @@ namespace DSS.DeviceOperation
             result = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMSecuritySetting2, out ptr);
             if (result && ptr != new IntPtr())
             {
-                securitySettingIngerface = (olydvmgr.IOLDMSecuritySetting2)Marshal.GetObjectForIUnknown(ptr);
+                securitySettingInterface = (olydvmgr.IOLDMSecuritySetting2)Marshal.GetObjectForIUnknown(ptr);
                 Marshal.Release(ptr);
             }
 
@@ -2295,18 +2295,18 @@ namespace DSS.DeviceOperation
         {
             securityInfo = null;
 
-            if (securitySettingIngerface == null)
+            if (securitySettingInterface == null)
             {
                 return ResultCode.EC_ERROR_FUNCTION_FAILED;
             }
 
             securityInfo = new SecuritySetting();
 
-            securityInfo.version = securitySettingIngerface.Version;
+            securityInfo.version = securitySettingInterface.Version;
 
             // PIN codes are never read back. Both are returned empty, and SetSecuritySetting
             // passes them straight to ChangePINCode.
-            securityInfo.pinCodeLockSettng = (LockSetting)securitySettingIngerface.PINCodeLockSetting;
+            securityInfo.pinCodeLockSettng = (LockSetting)securitySettingInterface.PINCodeLockSetting;
 
             // PINコード
             securityInfo.pinCode = "";
@@ -2314,12 +2314,12 @@ namespace DSS.DeviceOperation
             // 旧PINコード
             securityInfo.oldPinCode = "";
 
-            securityInfo.authenticationLockSetting = (LockSetting)securitySettingIngerface.AuthenticationLockSetting;
-            securityInfo.supportPINAuthentication = (OnOffSetting)securitySettingIngerface.SupportPINAuthentication;
+            securityInfo.authenticationLockSetting = (LockSetting)securitySettingInterface.AuthenticationLockSetting;
+            securityInfo.supportPINAuthentication = (OnOffSetting)securitySettingInterface.SupportPINAuthentication;
             
-            securityInfo.pinAuthenticationTiming = (Timing)securitySettingIngerface.PINAuthenticationTiming;
-            securityInfo.pinAuthenticationCount = securitySettingIngerface.PINAuthenticationPermissionCount;
-            securityInfo.enableUINUnlock = (OnOffSetting)securitySettingIngerface.EnableUINUnlock;
+            securityInfo.pinAuthenticationTiming = (Timing)securitySettingInterface.PINAuthenticationTiming;
+            securityInfo.pinAuthenticationCount = securitySettingInterface.PINAuthenticationPermissionCount;
+            securityInfo.enableUINUnlock = (OnOffSetting)securitySettingInterface.EnableUINUnlock;
 
             return ResultCode.EC_OK;
         }
@@ -2347,7 +2347,7 @@ namespace DSS.DeviceOperation
                 return ResultCode.EC_ERROR_PARAM;
             }
 
-            if (securitySettingIngerface == null)
+            if (securitySettingInterface == null)
             {
                 return ResultCode.EC_ERROR_FUNCTION_FAILED;
             }
@@ -2363,7 +2363,7 @@ namespace DSS.DeviceOperation
 
                 try
                 {
-                    securitySettingIngerface.Set();
+                    securitySettingInterface.Set();
                 }
                 catch (Exception)
                 {
@@ -2376,7 +2376,7 @@ namespace DSS.DeviceOperation
             {
                 try
                 {
-                    securitySettingIngerface.Flush();
+                    securitySettingInterface.Flush();
                 }
                 catch (Exception)
                 {
@@ -2405,7 +2405,7 @@ namespace DSS.DeviceOperation
             // PINコードロック設定
             try
             {
-                securitySettingIngerface.PINCodeLockSetting = (byte)securityInfo.pinCodeLockSettng;
+                securitySettingInterface.PINCodeLockSetting = (byte)securityInfo.pinCodeLockSettng;
             }
             catch (Exception)
             {
@@ -2425,7 +2425,7 @@ namespace DSS.DeviceOperation
             // 認証ロック設定
             try
             {
-                securitySettingIngerface.AuthenticationLockSetting = (byte)securityInfo.authenticationLockSetting;
+                securitySettingInterface.AuthenticationLockSetting = (byte)securityInfo.authenticationLockSetting;
             }
             catch (Exception)
             {
@@ -2435,7 +2435,7 @@ namespace DSS.DeviceOperation
             // 認証設定 
             try
             {
-                securitySettingIngerface.SupportPINAuthentication = (byte)securityInfo.supportPINAuthentication;
+                securitySettingInterface.SupportPINAuthentication = (byte)securityInfo.supportPINAuthentication;
             }
             catch (Exception)
             {
@@ -2445,7 +2445,7 @@ namespace DSS.DeviceOperation
             // 認証タイミング 
             try
             {
-                securitySettingIngerface.PINAuthenticationTiming = (byte)securityInfo.pinAuthenticationTiming;
+                securitySettingInterface.PINAuthenticationTiming = (byte)securityInfo.pinAuthenticationTiming;
             }
             catch (Exception)
             {
@@ -2455,7 +2455,7 @@ namespace DSS.DeviceOperation
             // 認証回数 
             try
             {
-                securitySettingIngerface.PINAuthenticationPermissionCount = securityInfo.pinAuthenticationCount;
+                securitySettingInterface.PINAuthenticationPermissionCount = securityInfo.pinAuthenticationCount;
             }
             catch (Exception)
             {
@@ -2465,7 +2465,7 @@ namespace DSS.DeviceOperation
             // UNLOCKボタンの認証 
             try
             {
-                securitySettingIngerface.EnableUINUnlock = (byte)securityInfo.enableUINUnlock;
+                securitySettingInterface.EnableUINUnlock = (byte)securityInfo.enableUINUnlock;
             }
             catch (Exception)
             {
@@ -2491,7 +2491,7 @@ namespace DSS.DeviceOperation
         /// <returns></returns>
         public ResultCode SetPinCode(string oldPinCode, string newPinCode)
         {
-            if (securitySettingIngerface == null)
+            if (securitySettingInterface == null)
             {
                 return ResultCode.EC_ERROR_FUNCTION_FAILED;
             }
@@ -2500,8 +2500,8 @@ namespace DSS.DeviceOperation
             {
                 // ChangePINCode and Flush run together, so a successful change is flushed right
                 // away even before the other security fields are written.
-                securitySettingIngerface.ChangePINCode(oldPinCode, newPinCode);
-                securitySettingIngerface.Flush();
+                securitySettingInterface.ChangePINCode(oldPinCode, newPinCode);
+                securitySettingInterface.Flush();
             }
             catch (Exception)
             {
@@ -2517,14 +2517,14 @@ namespace DSS.DeviceOperation
         /// <returns></returns>
         public ResultCode ResetSecuritySetting()
         {
-            if (securitySettingIngerface == null)
+            if (securitySettingInterface == null)
             {
                 return ResultCode.EC_ERROR_FUNCTION_FAILED;
             }
 
             try
             {
-                securitySettingIngerface.Reset();
+                securitySettingInterface.Reset();
             }
             catch (Exception)
             {
@@ -3862,11 +3862,11 @@ namespace DSS.DeviceOperation
             {
                 for (i = 0; i < numOfEntry && i < folderPropertyInfo.folderNameList.Length; ++i)
                 {
-                    string trimedFolderName = folderPropertyInfo.folderNameList[i].Trim();
+                    string trimmedFolderName = folderPropertyInfo.folderNameList[i].Trim();
                     // The name must be non-empty after trimming, and the string that is written
                     // at most 16 characters long. A name that fails the check leaves that entry
                     // unchanged and marks failure.
-                    if (trimedFolderName == "" || folderPropertyInfo.folderNameList[i].Length > 16)
+                    if (trimmedFolderName == "" || folderPropertyInfo.folderNameList[i].Length > 16)
                     {
                         bRet = true;
                         continue;
@@ -4836,10 +4836,10 @@ namespace DSS.DeviceOperation
                     advancedDisplaySettingInterface = null;
                 }
 
-                if (securitySettingIngerface != null)
+                if (securitySettingInterface != null)
                 {
-                    Marshal.ReleaseComObject(securitySettingIngerface);
-                    securitySettingIngerface = null;
+                    Marshal.ReleaseComObject(securitySettingInterface);
+                    securitySettingInterface = null;
                 }
 
                 if (dictationSettingInterface != null)
