@@ -1592,7 +1592,7 @@ namespace DSS.DeviceOperation
                 // to 250, so the two must change together.
                 if (advancedGeneral.beepEventTypeSetting == 250)
                 {
-                    advancedGeneralSettingInterface.BeepEventTypeSetting = (ushort)(64000 + 250);
+                    advancedGeneralSettingInterface.BeepEventTypeSetting = 64000 + 250;
 
                 }
                 else
@@ -1834,7 +1834,7 @@ namespace DSS.DeviceOperation
 
                     // The kept copy stores the encoded device form, so 250 is held as 64250 here,
                     // unlike the value GetAdvancedGeneralSetting returns.
-                    keepAdvancedGeneral.beepEventTypeSetting = (ushort)(64000 + 250);
+                    keepAdvancedGeneral.beepEventTypeSetting = 64000 + 250;
 
                 }
                 else
@@ -2851,7 +2851,7 @@ namespace DSS.DeviceOperation
                     OptionItemData optionItemData = new OptionItemData();
                     for (j = 0; j < WORKTYPE_LIST_OPTIONITEM_COUNT; ++j)
                     {
-                        optionItemData.labelList[j] = (string)worktypeListInterface.get_OptionItemLabelName(i, (ushort)j);
+                        optionItemData.labelList[j] = (string)worktypeListInterface.get_OptionItemLabelName(i, j);
                         if (optionItemData.labelList[j] == null)
                         {
                             optionItemData.labelList[j] = "";
@@ -2860,23 +2860,23 @@ namespace DSS.DeviceOperation
 
 
 
-                        optionItemData.inputList[j] = (OnOffSetting)worktypeListInterface.get_OptionItemInput(i, (ushort)j);
+                        optionItemData.inputList[j] = (OnOffSetting)worktypeListInterface.get_OptionItemInput(i, j);
 
 
 
-                        optionItemData.inputButtonDefaultList[j] = (InputButtonDefault)worktypeListInterface.get_OptionItemInputButtonDefault(i, (ushort)j);
+                        optionItemData.inputButtonDefaultList[j] = (InputButtonDefault)worktypeListInterface.get_OptionItemInputButtonDefault(i, j);
 
 
 
-                        optionItemData.barcordStartDigitsList[j] = (byte)worktypeListInterface.get_OptionItemBarcordeStartDigits(i, (ushort)j);
+                        optionItemData.barcordStartDigitsList[j] = (byte)worktypeListInterface.get_OptionItemBarcordeStartDigits(i, j);
 
 
 
-                        optionItemData.barcordStopDigitsList[j] = (byte)worktypeListInterface.get_OptionItemBarcordeStopDigits(i, (ushort)j);
+                        optionItemData.barcordStopDigitsList[j] = (byte)worktypeListInterface.get_OptionItemBarcordeStopDigits(i, j);
 
 
 
-                        optionItemData.defaultList[j] = (string)worktypeListInterface.get_OptionItemDefault(i, (ushort)j);
+                        optionItemData.defaultList[j] = (string)worktypeListInterface.get_OptionItemDefault(i, j);
                         if (optionItemData.defaultList[j] == null)
                         {
                             optionItemData.defaultList[j] = "";
@@ -3051,7 +3051,7 @@ namespace DSS.DeviceOperation
             // 業務名リスト登録数
             try
             {
-                worktypeListInterface.NumOfWorktypeListEntry = (ushort)(workTypeInfo.workTypeListEntry);
+                worktypeListInterface.NumOfWorktypeListEntry = workTypeInfo.workTypeListEntry;
             }
             catch (Exception)
             {
@@ -3068,7 +3068,7 @@ namespace DSS.DeviceOperation
                 // アクティブ業務リスト
                 try
                 {
-                    worktypeListInterface.ActiveWorktypeList = (ushort)workTypeInfo.activeWorkTypeList;
+                    worktypeListInterface.ActiveWorktypeList = workTypeInfo.activeWorkTypeList;
                 }
                 catch (Exception)
                 {
@@ -3152,7 +3152,7 @@ namespace DSS.DeviceOperation
                 OptionItemData optionItemData = null;
                 if (i < workTypeInfo.optionItemDataList.Length)
                 {
-                    optionItemData = (OptionItemData)workTypeInfo.optionItemDataList[i];
+                    optionItemData = workTypeInfo.optionItemDataList[i];
                 }
                 else
                 {
@@ -3164,8 +3164,8 @@ namespace DSS.DeviceOperation
                         optionItemData.defaultList[j] = "";
                         optionItemData.inputList[j] = OnOffSetting.On;
                         optionItemData.inputButtonDefaultList[j] = InputButtonDefault.Default;
-                        optionItemData.barcordStartDigitsList[j] = (byte)1;
-                        optionItemData.barcordStopDigitsList[j] = (byte)2;
+                        optionItemData.barcordStartDigitsList[j] = 1;
+                        optionItemData.barcordStopDigitsList[j] = 2;
                     }
                 }
 
@@ -3189,8 +3189,8 @@ namespace DSS.DeviceOperation
                             worktypeListInterface.set_OptionItemLabelName(i, j, optionItemData.labelList[j]);
                             worktypeListInterface.set_OptionItemInput(i, j, (byte)optionItemData.inputList[j]);
                             worktypeListInterface.set_OptionItemInputButtonDefault(i, j, (byte)optionItemData.inputButtonDefaultList[j]);
-                            worktypeListInterface.set_OptionItemBarcordeStartDigits(i, j, (byte)optionItemData.barcordStartDigitsList[j]);
-                            worktypeListInterface.set_OptionItemBarcordeStopDigits(i, j, (byte)optionItemData.barcordStopDigitsList[j]);
+                            worktypeListInterface.set_OptionItemBarcordeStartDigits(i, j, optionItemData.barcordStartDigitsList[j]);
+                            worktypeListInterface.set_OptionItemBarcordeStopDigits(i, j, optionItemData.barcordStopDigitsList[j]);
 
                             // With the Default button, the default text is written only if it is
                             // non-null and at most 20 bytes in Encoding.Default. A longer text
@@ -3504,7 +3504,7 @@ namespace DSS.DeviceOperation
                         continue;
                     }
 
-                    authorProfileListInterface.set_PriorityLevel(i, (byte)authorProfileInfo.priorityLevelList[i]);
+                    authorProfileListInterface.set_PriorityLevel(i, authorProfileInfo.priorityLevelList[i]);
                 }
             }
             catch (Exception)
@@ -3522,7 +3522,7 @@ namespace DSS.DeviceOperation
             // 著者プロフィールリスト登録数
             try
             {
-                authorProfileListInterface.NumOfAuthorProfileListEntry = (ushort)(authorProfileInfo.numOfAuthorProfileList);
+                authorProfileListInterface.NumOfAuthorProfileListEntry = authorProfileInfo.numOfAuthorProfileList;
             }
             catch (Exception)
             {
@@ -3539,7 +3539,7 @@ namespace DSS.DeviceOperation
                 // アクティブ著者プロフィールリスト
                 try
                 {
-                    authorProfileListInterface.ActiveAuthorProfileListEntry = (short)authorProfileInfo.activeAuthorProfileList;
+                    authorProfileListInterface.ActiveAuthorProfileListEntry = authorProfileInfo.activeAuthorProfileList;
                 }
                 catch (Exception)
                 {
@@ -3677,7 +3677,7 @@ namespace DSS.DeviceOperation
                     assignedWorkType = (byte)folderPropertyListInterface.get_AssignedWorkType(i);
                     // The device stores the assigned work type one higher than the index handed to
                     // callers. A device 0 becomes -1, and device 1 becomes index 0.
-                    assignedWorkTypeIndex = (int)(assignedWorkType) - 1;
+                    assignedWorkTypeIndex = assignedWorkType - 1;
                     assignedWorkTypeList.Add(assignedWorkTypeIndex);
                 }
             }
