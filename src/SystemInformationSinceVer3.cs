@@ -647,7 +647,7 @@ namespace DSS.DeviceOperation
             basicPlayback.forwardSkipLockSetting = (LockSetting)basicPlaybackSettingInterface.ForwardSkipLockSetting;
             // 支援外に設定しておく
             basicPlayback.cueReviewSoundSetting = OnOffSetting.UnSupport;
-            basicPlayback.cueReviewSpeedSetting = 250;
+            basicPlayback.cueReviewSpeedSetting = ODIDevice.ODI_UNSUPPORT_BYTE_VALUE;
             basicPlayback.cueReviewSoundLockSetting = LockSetting.UnSupport;
 
             // Ver2以降の場合、追加項目の設定を行う
