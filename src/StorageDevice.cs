@@ -496,7 +496,7 @@ namespace DSS.DeviceOperation
 		/// </summary>
 		public ResultCode GetFolderName(DeviceVoiceFolderNo folderNo, out string name )
 		{
-			return GetFolderName( folderNo, (Byte)0, out name );
+			return GetFolderName( folderNo, 0, out name );
 		}
 
 
