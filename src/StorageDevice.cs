@@ -764,10 +764,8 @@ namespace DSS.DeviceOperation
 			if (invokeControl != null
 				&& invokeControl.Created && invokeControl.InvokeRequired)
 			{
-				object myObject = invokeControl.Invoke(new SetDownloadProgressDelegate(this.SetDownloadProgress),
+				return (ResultCode)invokeControl.Invoke(new SetDownloadProgressDelegate(this.SetDownloadProgress),
 						new object[] {progress} );
-				ResultCode retval = (ResultCode)myObject;
-				return retval;
 			}
 			// NGチェック
 			if (dvrInterface == null)
