@@ -617,9 +617,9 @@ namespace DSS.DeviceOperation
 
 			// NULs are trimmed at both ends before validation, so a name of only NULs counts as
 			// empty.
-			String traceName = name.Trim('\0');
+			String trimmedName = name.Trim('\0');
 
-			if( traceName == "")
+			if( trimmedName == "")
 			{
 				return ResultCode.DVDM_ERROR_INVALID_ARGUMENT;
 			}
@@ -629,16 +629,16 @@ namespace DSS.DeviceOperation
 			{
 				if(odiDev.systemInfo != null && odiDev.systemInfo.system3Info != null)
 				{
-					if( traceName.Length >= ODI_V3_FOLDER_NAME_LEN){
+					if( trimmedName.Length >= ODI_V3_FOLDER_NAME_LEN){
 						return ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH;
 					}
 				}else{
-					if( traceName.Length >= ODI_FOLDER_NAME_LEN){
+					if( trimmedName.Length >= ODI_FOLDER_NAME_LEN){
 						return ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH;
 					}
 				}
 			}else{
-				if( traceName.Length >= DVR_FOLDER_NAME_LEN){
+				if( trimmedName.Length >= DVR_FOLDER_NAME_LEN){
 					return ResultCode.DVDM_ERROR_INVALID_ARG_FOLDER_NAME_LENGTH;
 				}
 			}
@@ -646,7 +646,7 @@ namespace DSS.DeviceOperation
             try
             {
                 // フォルダ名設定
-                dvrInterface.set_FolderName( (Byte)folderNo, traceName);
+                dvrInterface.set_FolderName( (Byte)folderNo, trimmedName);
             }
             catch (Exception)
             { // ストレージ要因のエラーもこちらになりそうなので、
