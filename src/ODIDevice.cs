@@ -114,11 +114,11 @@ namespace DSS.DeviceOperation
             }
 
             //--- CustomizeButtonInfo
-            COLDMCustomizeButtonInfo buttonCustomizeInterrface = null; ;
+            COLDMCustomizeButtonInfo buttonCustomizeInterface = null; ;
             ret = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMCustomizeButtonInfo, out ptr);
             if (ret && (ptr != IntPtr.Zero))
             {
-                buttonCustomizeInterrface = (COLDMCustomizeButtonInfo)Marshal.GetObjectForIUnknown(ptr);
+                buttonCustomizeInterface = (COLDMCustomizeButtonInfo)Marshal.GetObjectForIUnknown(ptr);
                 Marshal.Release(ptr);
             }
 
@@ -150,10 +150,10 @@ namespace DSS.DeviceOperation
             }
 
             //--- 全部Nullの場合はオブジェクトは生成しない.
-            if (functionCustomizeInterface != null || buttonCustomizeInterrface != null ||
+            if (functionCustomizeInterface != null || buttonCustomizeInterface != null ||
                  footPedalOperationInfo != null || optionItemNameTable != null || greetingMessageTableInterface != null)
             {
-                dealerOptionInfoClass = new DealerOption(functionCustomizeInterface, buttonCustomizeInterrface, footPedalOperationInfo
+                dealerOptionInfoClass = new DealerOption(functionCustomizeInterface, buttonCustomizeInterface, footPedalOperationInfo
                                                         , optionItemNameTable, greetingMessageTableInterface);
             }
         }
