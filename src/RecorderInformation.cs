@@ -229,7 +229,7 @@ namespace DSS.DeviceOperation
             if (this.keepRecorderCoreInfo == null)
             {
                 RecorderCoreInfo tmpCoreInfo = null;
-                nResult = GetKeepRecordCoreInfo(out tmpCoreInfo);
+                nResult = GetKeepRecorderCoreInfo(out tmpCoreInfo);
                 // Only a successful read is cached; after a failure the next call asks the SDK
                 // again.
                 if (nResult == ResultCode.Succeed)
@@ -255,7 +255,7 @@ namespace DSS.DeviceOperation
         /// </summary>
         /// <param name="coreInfo">レコーダーコア情報</param>
         /// <returns>処理結果</returns>
-        private ResultCode GetKeepRecordCoreInfo(out RecorderCoreInfo coreInfo)
+        private ResultCode GetKeepRecorderCoreInfo(out RecorderCoreInfo coreInfo)
         {
             coreInfo = null;
 
