@@ -489,8 +489,7 @@ namespace DSS.DeviceOperation
             // SDK.
             for (i = 0; i < playbackInfo.PlayOptionArbiterList.Length; i++)
             {
-                PlayOptionArbiter tmpArbiter = (PlayOptionArbiter)playbackSupportInfoInterface.get_PlayOptionArbiterInfo(i);
-                playbackInfo.PlayOptionArbiterList[i] = tmpArbiter;
+                playbackInfo.PlayOptionArbiterList[i] = (PlayOptionArbiter)playbackSupportInfoInterface.get_PlayOptionArbiterInfo(i);
             }
             playbackInfo.euphonyMode = playbackSupportInfoInterface.SupportEuphonyMode;
 
