@@ -314,7 +314,7 @@ namespace DSS.DeviceOperation
 
             // Only this exact raw value maps to false; every other value, including 0, sets
             // dealerOption to true.
-            if (recorderCoreInfoInterface.DealerOptionInf == 0xfa)
+            if (recorderCoreInfoInterface.DealerOptionInf == ODIDevice.ODI_UNSUPPORT_BYTE_VALUE)
             {
                 coreInfo.dealerOption = false;
             }
