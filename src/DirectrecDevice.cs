@@ -171,7 +171,7 @@ namespace DSS.DeviceOperation
         /// <summary>
         /// Cookie returned by Advise and required by Unadvise; it stays 0 if Advise threw.
         /// </summary>
-        private uint adviceCookie;
+        private uint adviseCookie;
         private DelegateKeyNotification keyNotifyDelegate;
         private DelegateAuthorIDChangeNotify authorIDChangeDelegate;
         /// <summary>
@@ -250,7 +250,7 @@ namespace DSS.DeviceOperation
                 {
                     // A failed Advise is ignored; the instance still works for configuration calls
                     // but never raises keyNotify.
-                    this.directrecInterface.Advise(this.accelNotify, ref this.adviceCookie);
+                    this.directrecInterface.Advise(this.accelNotify, ref this.adviseCookie);
                 }
                 catch (System.Exception)
                 {
@@ -693,7 +693,7 @@ namespace DSS.DeviceOperation
                     try
                     {
 
-                        this.directrecInterface.Unadvise(this.adviceCookie);
+                        this.directrecInterface.Unadvise(this.adviseCookie);
                     }
                     catch (System.Exception)
                     {
