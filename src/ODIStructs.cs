@@ -67,13 +67,13 @@ namespace DSS.DeviceOperation
 		#region ICloneable メンバ
 		public object Clone()
 		{
-			BasicFolderInfo nii = (BasicFolderInfo)(this.MemberwiseClone());
+			BasicFolderInfo newInstance = (BasicFolderInfo)(this.MemberwiseClone());
 			// A null list stays null in the clone instead of throwing.
 			if (folderNameList != null)
 			{
-				nii.folderNameList = (String[])(this.folderNameList.Clone());
+				newInstance.folderNameList = (String[])(this.folderNameList.Clone());
 			}
-			return nii;
+			return newInstance;
 		}
 		#endregion
 	}
@@ -147,36 +147,36 @@ namespace DSS.DeviceOperation
 		public object Clone()
 		{
 			// Each array is cloned only if present, so null lists remain null in the copy.
-			AlarmPlaybackInfo nii = (AlarmPlaybackInfo)(this.MemberwiseClone());
+			AlarmPlaybackInfo newInstance = (AlarmPlaybackInfo)(this.MemberwiseClone());
 			if (enableList != null)
 			{
-				nii.enableList = (OnOffSetting[])(this.enableList.Clone());
+				newInstance.enableList = (OnOffSetting[])(this.enableList.Clone());
 			}
 			if (scheduleList != null)
 			{
-				nii.scheduleList = (Schedule[])(this.scheduleList.Clone());
+				newInstance.scheduleList = (Schedule[])(this.scheduleList.Clone());
 			}
 			if (setupDateList != null)
 			{
-				nii.setupDateList = (DateTime[])(this.setupDateList.Clone());
+				newInstance.setupDateList = (DateTime[])(this.setupDateList.Clone());
 			}
 			if (volumeList != null)
 			{
-				nii.volumeList = (Byte[])(this.volumeList.Clone());
+				newInstance.volumeList = (Byte[])(this.volumeList.Clone());
 			}
 			if (kindList != null)
 			{
-				nii.kindList = (AlarmSoundKind[])(this.kindList.Clone());
+				newInstance.kindList = (AlarmSoundKind[])(this.kindList.Clone());
 			}
 			if (playFileNameList != null)
 			{
-				nii.playFileNameList = (String[])(this.playFileNameList.Clone());
+				newInstance.playFileNameList = (String[])(this.playFileNameList.Clone());
 			}
 			if (playFolderList != null)
 			{
-				nii.playFolderList = (DeviceVoiceFolderNo[])(this.playFolderList.Clone());
+				newInstance.playFolderList = (DeviceVoiceFolderNo[])(this.playFolderList.Clone());
 			}
-			return nii;
+			return newInstance;
 		}
 		#endregion
 	}
