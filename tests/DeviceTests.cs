@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DSS.DeviceOperation.Tests
 {
-    /// <summary>J4 identity, J6 setting-change notifications.</summary>
+    /// <summary>Identity and setting-change notifications.</summary>
     [Collection("controller")]
     public class DeviceTests
     {
