@@ -9,7 +9,7 @@ using Xunit;
 
 namespace DSS.DeviceOperation.Tests
 {
-    /// <summary>J3 mode, J5 author ID, J8 buttons, J9 Directrec, J10 audio control, J14 reset and flush, J15 dealer option.</summary>
+    /// <summary>Mode, author ID, buttons, Directrec, audio control, reset and flush, dealer option.</summary>
     [Collection("controller")]
     public class FunctionTests
     {
