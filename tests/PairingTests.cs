@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DSS.DeviceOperation.Tests
 {
-    /// <summary>J7: audio-mode recorders paired with the machine's microphone and speaker endpoints.</summary>
+    /// <summary>Audio-mode recorders paired with the machine's microphone and speaker endpoints.</summary>
     [Collection("controller")]
     public class PairingTests
     {
