@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DSS.DeviceOperation.Tests
 {
-    /// <summary>Rules the jobs rest on: pairing with a USB microphone, the wait limit, the reference counts (J17), folder slots.</summary>
+    /// <summary>Rules the library rests on: pairing with a USB microphone, the wait limit, the reference counts, folder slots.</summary>
     [Collection("controller")]
     public class RuleTests
     {
