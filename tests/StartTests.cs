@@ -10,7 +10,7 @@ using Xunit;
 
 namespace DSS.DeviceOperation.Tests
 {
-    /// <summary>J1 start and list, J2 hot-plug, J16 restart and shut down.</summary>
+    /// <summary>Start and list, hot-plug, restart and shut down.</summary>
     [Collection("controller")]
     public class StartTests
     {
