@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DSS.DeviceOperation.Tests
 {
-    /// <summary>J11 storage, J12 recorder information, J13 settings.</summary>
+    /// <summary>Storage, recorder information and settings.</summary>
     [Collection("controller")]
     public class StorageTests
     {
