@@ -48,12 +48,12 @@ namespace DSS.DeviceOperation.Tests
             Assert.Equal("", name);
             fixture.Unplug(unpaired);
 
-            ControllerFixture.SetEndpoints("Microphone Control (DVR) J7", "Speaker Control (DVR) J7");
+            ControllerFixture.SetEndpoints("Microphone Control (DVR) early", "Speaker Control (DVR) early");
             Recorder paired = ControllerFixture.NewRecorder(RecorderKind.Odi, 2);
             device = fixture.Plug(paired);
             ControllerFixture.WaitUntil(() => Microphone(device) != null && Speaker(device) != null, "pairing");
-            Assert.Equal("Microphone Control (DVR) J7", Microphone(device));
-            Assert.Equal("Speaker Control (DVR) J7", Speaker(device));
+            Assert.Equal("Microphone Control (DVR) early", Microphone(device));
+            Assert.Equal("Speaker Control (DVR) early", Speaker(device));
             ControllerFixture.SetEndpoints("", "");
             fixture.Unplug(paired);
             fixture.WaitForNoUnpairedEndpoint();
