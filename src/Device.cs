@@ -1301,7 +1301,7 @@ namespace DSS.DeviceOperation
             string ret = "";
 
             // デバイスモードの番号確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0 || disconnectProcess)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0 || disconnectProcess)
             {
                 return ret;
             }
@@ -1363,7 +1363,7 @@ namespace DSS.DeviceOperation
             ResultCode result = ResultCode.SYSTEM_ERROR;
 
             // デバイスモード番号の確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0 || disconnectProcess)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0 || disconnectProcess)
             {
                 return authorid;
             }
@@ -1424,7 +1424,7 @@ namespace DSS.DeviceOperation
             }
 
             // デバイスモード番号の確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0 || disconnectProcess)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0 || disconnectProcess)
             {
                 return ResultCode.SYSTEM_ERROR;
             }
@@ -1583,9 +1583,9 @@ namespace DSS.DeviceOperation
             // Bit 16 is stripped from the requested notify mode so the mode-change marker can
             // never satisfy the buttonNotifyMode & deviceMode test. For example, a sendMode of
             // 0x17 is stored as 0x07.
-            if ((keepData.buttonNotifyMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.buttonNotifyMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
-                keepData.buttonNotifyMode &= 0xFFFFFFFF ^ AUTHORID_MAX_LEN;
+                keepData.buttonNotifyMode &= 0xFFFFFFFF ^ (uint)OLDM_MODE.OLDM_MODE_CHANGING;
             }
         }
 
@@ -1690,7 +1690,7 @@ namespace DSS.DeviceOperation
             }
 
             // DeviceModeの番号確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -1756,7 +1756,7 @@ namespace DSS.DeviceOperation
             dmDeviceInterface.Mode = (uint)deviceMode;
 
             // 再確認を抑制させるために値を変更しておく
-            keepData.deviceMode |= AUTHORID_MAX_LEN;
+            keepData.deviceMode |= (uint)OLDM_MODE.OLDM_MODE_CHANGING;
             return ResultCode.SUCCESS;
         }
 
@@ -1779,7 +1779,7 @@ namespace DSS.DeviceOperation
             }
 
             // DeviceModeの番号確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -1826,7 +1826,7 @@ namespace DSS.DeviceOperation
             dmDeviceInterface.Mode = (uint)deviceMode;
 
             // 再確認を抑制させるために値を変更しておく
-            keepData.deviceMode |= AUTHORID_MAX_LEN;
+            keepData.deviceMode |= (uint)OLDM_MODE.OLDM_MODE_CHANGING;
             return ResultCode.SUCCESS;
         }
 
@@ -1874,7 +1874,7 @@ namespace DSS.DeviceOperation
             ResultCode result = GetFixMicrophone(out micName);
 
             // DeviceModeの番号確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -2007,7 +2007,7 @@ namespace DSS.DeviceOperation
             ResultCode ret = GetFixSpeaker(out speakerName);
 
             // DeviceModeの番号確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -2149,7 +2149,7 @@ namespace DSS.DeviceOperation
             }
 
             // DeviceModeの番号確認
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -2180,7 +2180,7 @@ namespace DSS.DeviceOperation
                 return ResultCode.DEVICE_DISCONNECTED;
             }
 
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -2258,7 +2258,7 @@ namespace DSS.DeviceOperation
                 return ResultCode.DEVICE_DISCONNECTED;
             }
 
-            if ((keepData.deviceMode & AUTHORID_MAX_LEN) > 0)
+            if ((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0)
             {
                 return ResultCode.MODE_CHANGING;
             }
@@ -2416,7 +2416,7 @@ namespace DSS.DeviceOperation
             }
 
             // DeviceModeの番号確認
-            if (((keepData.deviceMode & AUTHORID_MAX_LEN) > 0) || (disconnectProcess == true))
+            if (((keepData.deviceMode & (uint)OLDM_MODE.OLDM_MODE_CHANGING) > 0) || (disconnectProcess == true))
             {
                 return true;
             }
