@@ -1461,7 +1461,7 @@ namespace DSS.DeviceOperation
                 speakerList = new List<AudioDeviceMatchCondition>();
             }
             int addPosition = 0;
-            int i = 0; ;
+            int i = 0;
             for (; i < speakerList.Count; i++)
             {
                 if (speakerList[i].audioDeviceName.CompareTo(speakerName) == 0)

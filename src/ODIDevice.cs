@@ -114,7 +114,7 @@ namespace DSS.DeviceOperation
             }
 
             //--- CustomizeButtonInfo
-            COLDMCustomizeButtonInfo buttonCustomizeInterface = null; ;
+            COLDMCustomizeButtonInfo buttonCustomizeInterface = null;
             ret = GetInterfaceFromSDK(DeviceManagerID.IID_IOLDMCustomizeButtonInfo, out ptr);
             if (ret && (ptr != IntPtr.Zero))
             {
